@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Collections.Generic;
+using System.Net.NetworkInformation;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using Newtonsoft.Json;
+using SharpAdbClient;
+
+namespace Assembly_CSharp
+{
+	public partial class UpdateForm : Form
+	{
+		private void LoadQuizzes()
+		{
+			this.Log("Searching quizzes");
+			dynamic quizzes = Program.GetQuizzes();
+			if (quizzes != null)
+			{
+				// The total grows by one per quiz, not per queued download.
+				this.itemsTotal = (int)(this.itemsTotal + quizzes.Count);
+				this.threadsRequestsDone++;
+				if (Directory.Exists(Config.GetLocalFolder(true)))
+				{
+					// Stored files are collected so that queued downloads can be matched against
+					// what is already on disk.
+					this.existingFiles.AddRange(Directory.GetFiles(Config.GetLocalFolder(true) + Config.folder_quizzes, "*", SearchOption.AllDirectories).ToList<string>());
+				}
+				foreach (dynamic q in quizzes)
+				{
+                    if ((int)q.id > 0)
+                    {
+						// Paths are relative and start with a separator, so they can be appended
+						// to the local root folder.
+						string qZipPath = Path.DirectorySeparatorChar + Config.folder_quizzes + Path.DirectorySeparatorChar + q.id;
+						string filePath_localZipQuiz = qZipPath + Path.DirectorySeparatorChar + "thumb.jpg";
+						if (q.links.thumbnail != null)
+						{
+							this.downloadQueue.Add(new M360Download(this, filePath_localZipQuiz, (string)q.links.thumbnail, (string)q.name, 0L));
+						}
+						if (q.links.introBackground != null)
+						{
+							this.downloadQueue.Add(new M360Download(this, qZipPath + Path.DirectorySeparatorChar + "introBackground.jpg", (string)q.links.introBackground, (string)q.name, 0L));
+						}
+						if (q.links.outroBackground != null)
+						{
+							this.downloadQueue.Add(new M360Download(this, qZipPath + Path.DirectorySeparatorChar + "outroBackground.jpg", (string)q.links.outroBackground, (string)q.name, 0L));
+						}
+						foreach (dynamic qq in q.questions)
+						{
+							if (qq.links.background != null)
+							{
+								this.downloadQueue.Add(new M360Download(this,
+									qZipPath + Path.DirectorySeparatorChar + "questionBackground_" + qq.id + "_.jpg",
+									(string)qq.links.background, (string)q.name));
+							}
+						}
+						// Cancellation is checked only after a quiz's downloads are queued, and
+						// the return skips itemsDone, so the interrupted quiz is never counted as
+						// done.
+						if (this.cancel || this.updateWorkerHandler.CancellationPending)
+						{
+							return;
+						}
+					}
+					// Every quiz is counted here, including those skipped for a non-positive id,
+					// so itemsDone can reach the quizzes.Count added to itemsTotal.
+					this.itemsDone++;
+				}
+			}
+		}
+
+	}
+}
