@@ -12,7 +12,7 @@ public class MTGroupDescriptor : MTDownloadableItem
         // ending in its id and a slash.
         remote_path = Config.remote_folder + Config.folder_groups + "/" + data.id + "/";
         
-        base.LoadJson(data);
+        base.LoadJson((object)data);
         backgroundUrl = data.links.background;
         
         if (backgroundUrl != null){

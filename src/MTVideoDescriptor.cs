@@ -52,6 +52,6 @@ public class MTVideoDescriptor : MTDownloadableItem
         }
 
         // Base loading runs last, after subtitles and visibility are set.
-        base.LoadJson(data);
+        base.LoadJson((object)data);
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Assembly_CSharp;
-using MTHelpers;
 using Newtonsoft.Json; 
 
 [Serializable]
@@ -23,7 +22,7 @@ public class QuizzDescriptor : MTDownloadableItem{
 		// file path, so all of this quiz's files sit under a folder named after data.id.
 		remote_path = Config.remote_folder + Config.folder_quizzes +"/"+data.id+"/";
 
-		base.LoadJson(data);
+		base.LoadJson((object)data);
 
 		introText = data.introText;
 		outroText = data.outroText;

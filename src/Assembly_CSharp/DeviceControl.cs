@@ -80,9 +80,9 @@ namespace Assembly_CSharp
 			this.SetColumn(16, false);
 		}
 
-		public void Init(bool fast = false)
+		public void Init(bool checkSettingApp = false)
 		{
-			this.fastLoad = fast;
+			this.fastLoad = checkSettingApp;
 			// A running load is aborted before a new one starts, so only one LoadDevice thread
 			// fills this row. fastLoad and is_busy are reset because the aborted thread cannot
 			// clear them itself, and a stale is_busy would make the new LoadDevice return at once.

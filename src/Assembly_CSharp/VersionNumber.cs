@@ -71,6 +71,7 @@ namespace Assembly_CSharp
                 else
                 {
                     if (a.GetSub(i) < b.GetSub(i)) return true;
+                    if (a.GetSub(i) > b.GetSub(i)) return false;
                 }
             }
 
