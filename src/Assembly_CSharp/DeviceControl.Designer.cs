@@ -263,10 +263,10 @@ namespace Assembly_CSharp
 			// linkButton
 			// 
 			this.linkButton.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.linkButton.Location = new System.Drawing.Point(352, 22);
-			this.linkButton.Margin = new System.Windows.Forms.Padding(2);
+			this.linkButton.Location = new System.Drawing.Point(351, 21);
+			this.linkButton.Margin = new System.Windows.Forms.Padding(1);
 			this.linkButton.Name = "linkButton";
-			this.linkButton.Size = new System.Drawing.Size(96, 20);
+			this.linkButton.Size = new System.Drawing.Size(98, 22);
 			this.linkButton.TabIndex = 16;
 			this.linkButton.Text = "Lier";
 			this.linkButton.UseVisualStyleBackColor = true;
@@ -275,10 +275,10 @@ namespace Assembly_CSharp
 			// unlinkButton
 			// 
 			this.unlinkButton.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.unlinkButton.Location = new System.Drawing.Point(452, 22);
-			this.unlinkButton.Margin = new System.Windows.Forms.Padding(2);
+			this.unlinkButton.Location = new System.Drawing.Point(451, 21);
+			this.unlinkButton.Margin = new System.Windows.Forms.Padding(1);
 			this.unlinkButton.Name = "unlinkButton";
-			this.unlinkButton.Size = new System.Drawing.Size(96, 20);
+			this.unlinkButton.Size = new System.Drawing.Size(98, 22);
 			this.unlinkButton.TabIndex = 17;
 			this.unlinkButton.Text = "Délier";
 			this.unlinkButton.UseVisualStyleBackColor = true;
@@ -287,10 +287,10 @@ namespace Assembly_CSharp
 			// loadButton
 			// 
 			this.loadButton.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.loadButton.Location = new System.Drawing.Point(552, 22);
-			this.loadButton.Margin = new System.Windows.Forms.Padding(2);
+			this.loadButton.Location = new System.Drawing.Point(551, 21);
+			this.loadButton.Margin = new System.Windows.Forms.Padding(1);
 			this.loadButton.Name = "loadButton";
-			this.loadButton.Size = new System.Drawing.Size(96, 20);
+			this.loadButton.Size = new System.Drawing.Size(98, 22);
 			this.loadButton.TabIndex = 18;
 			this.loadButton.Text = "Installer";
 			this.loadButton.UseVisualStyleBackColor = true;
@@ -299,10 +299,10 @@ namespace Assembly_CSharp
 			// uninstallButton
 			// 
 			this.uninstallButton.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.uninstallButton.Location = new System.Drawing.Point(652, 22);
-			this.uninstallButton.Margin = new System.Windows.Forms.Padding(2);
+			this.uninstallButton.Location = new System.Drawing.Point(651, 21);
+			this.uninstallButton.Margin = new System.Windows.Forms.Padding(1);
 			this.uninstallButton.Name = "uninstallButton";
-			this.uninstallButton.Size = new System.Drawing.Size(96, 20);
+			this.uninstallButton.Size = new System.Drawing.Size(98, 22);
 			this.uninstallButton.TabIndex = 19;
 			this.uninstallButton.Text = "Désinstaller";
 			this.uninstallButton.UseVisualStyleBackColor = true;
@@ -311,10 +311,10 @@ namespace Assembly_CSharp
 			// updateButton
 			// 
 			this.updateButton.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.updateButton.Location = new System.Drawing.Point(752, 22);
-			this.updateButton.Margin = new System.Windows.Forms.Padding(2);
+			this.updateButton.Location = new System.Drawing.Point(751, 21);
+			this.updateButton.Margin = new System.Windows.Forms.Padding(1);
 			this.updateButton.Name = "updateButton";
-			this.updateButton.Size = new System.Drawing.Size(96, 20);
+			this.updateButton.Size = new System.Drawing.Size(98, 22);
 			this.updateButton.TabIndex = 20;
 			this.updateButton.Text = "Mettre à jour";
 			this.updateButton.UseVisualStyleBackColor = true;
@@ -323,10 +323,10 @@ namespace Assembly_CSharp
 			// resetButton
 			// 
 			this.resetButton.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.resetButton.Location = new System.Drawing.Point(852, 22);
-			this.resetButton.Margin = new System.Windows.Forms.Padding(2);
+			this.resetButton.Location = new System.Drawing.Point(851, 21);
+			this.resetButton.Margin = new System.Windows.Forms.Padding(1);
 			this.resetButton.Name = "resetButton";
-			this.resetButton.Size = new System.Drawing.Size(96, 20);
+			this.resetButton.Size = new System.Drawing.Size(98, 22);
 			this.resetButton.TabIndex = 21;
 			this.resetButton.Text = "Réinitialiser";
 			this.resetButton.UseVisualStyleBackColor = true;
@@ -335,10 +335,10 @@ namespace Assembly_CSharp
 			// kioskButton
 			// 
 			this.kioskButton.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.kioskButton.Location = new System.Drawing.Point(952, 22);
-			this.kioskButton.Margin = new System.Windows.Forms.Padding(2);
+			this.kioskButton.Location = new System.Drawing.Point(951, 21);
+			this.kioskButton.Margin = new System.Windows.Forms.Padding(1);
 			this.kioskButton.Name = "kioskButton";
-			this.kioskButton.Size = new System.Drawing.Size(96, 20);
+			this.kioskButton.Size = new System.Drawing.Size(98, 22);
 			this.kioskButton.TabIndex = 22;
 			this.kioskButton.Text = "Mode kiosque";
 			this.kioskButton.UseVisualStyleBackColor = true;
@@ -347,10 +347,10 @@ namespace Assembly_CSharp
 			// unKioskButton
 			// 
 			this.unKioskButton.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.unKioskButton.Location = new System.Drawing.Point(1052, 22);
-			this.unKioskButton.Margin = new System.Windows.Forms.Padding(2);
+			this.unKioskButton.Location = new System.Drawing.Point(1051, 21);
+			this.unKioskButton.Margin = new System.Windows.Forms.Padding(1);
 			this.unKioskButton.Name = "unKioskButton";
-			this.unKioskButton.Size = new System.Drawing.Size(96, 20);
+			this.unKioskButton.Size = new System.Drawing.Size(98, 22);
 			this.unKioskButton.TabIndex = 23;
 			this.unKioskButton.Text = "Quitter kiosque";
 			this.unKioskButton.UseVisualStyleBackColor = true;
@@ -359,10 +359,10 @@ namespace Assembly_CSharp
 			// returnButton
 			// 
 			this.returnButton.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.returnButton.Location = new System.Drawing.Point(1152, 22);
-			this.returnButton.Margin = new System.Windows.Forms.Padding(2);
+			this.returnButton.Location = new System.Drawing.Point(1151, 21);
+			this.returnButton.Margin = new System.Windows.Forms.Padding(1);
 			this.returnButton.Name = "returnButton";
-			this.returnButton.Size = new System.Drawing.Size(96, 20);
+			this.returnButton.Size = new System.Drawing.Size(98, 22);
 			this.returnButton.TabIndex = 24;
 			this.returnButton.Text = "Retour";
 			this.returnButton.UseVisualStyleBackColor = true;

@@ -232,6 +232,8 @@ namespace Headset {
         int currentPos;
         bool closed, canWrite = true;
 
+        internal int MaxPayload { get { return conn.MaxPayload; } }
+
         public AdbStream(Connection conn, uint local, uint remote) { this.conn = conn; Local = local; Remote = remote; }
 
         public void Run(string service) {

@@ -80,16 +80,14 @@ namespace Headset {
                 { "ro.product.device", Program.Model.ToLowerInvariant() }, { "ro.product.manufacturer", maker },
                 { "ro.build.display.id", Program.Os }, { "ro.serialno", "HEADSET" + Program.Port },
             };
-            if (a.Count < 2) return string.Concat(props.Select(kv => "[" + kv.Key + "]: [" + kv.Value + "]\n"));
             string v;
-            return (props.TryGetValue(a[1], out v) ? v : "") + "\n";
+            return (a.Count > 1 && props.TryGetValue(a[1], out v) ? v : "") + "\n";
         }
 
         static string Settings(List<string> a) {
             if (a.Count < 3) return "Invalid command\n";
             string verb = a[1], ns = a[2];
             lock (Program.StateLock) {
-                if (verb == "list") return string.Concat(Program.Settings.Where(kv => kv.Key.StartsWith(ns + "/")).Select(kv => kv.Key.Substring(ns.Length + 1) + "=" + kv.Value + "\n"));
                 if (a.Count < 4) return "Invalid command\n";
                 string key = ns + "/" + a[3], v;
                 if (verb == "get") return (Program.Settings.TryGetValue(key, out v) ? v : "null") + "\n";
@@ -97,11 +95,6 @@ namespace Headset {
                     Program.Settings[key] = string.Join(" ", a.Skip(4));
                     Program.SaveState();
                     return "";
-                }
-                if (verb == "delete") {
-                    bool removed = Program.Settings.Remove(key);
-                    Program.SaveState();
-                    return "Deleted " + (removed ? 1 : 0) + " rows\n";
                 }
             }
             return "Invalid command\n";
@@ -149,8 +142,6 @@ namespace Headset {
                     string filter = rest.Count > 1 ? rest[1] : "";
                     lock (Program.StateLock)
                         return string.Concat(Program.Packages.Keys.Where(p => p.Contains(filter)).OrderBy(p => p).Select(p => "package:" + p + "\n"));
-                case "path":
-                    lock (Program.StateLock) return Program.Packages.ContainsKey(arg) ? "package:/data/app/" + arg + "-1/base.apk\n" : "";
                 case "install":
                     if (streamSize >= 0) {  // `adb install` streams the APK: exec:cmd package install -S SIZE
                         string tmp = Path.GetTempFileName();

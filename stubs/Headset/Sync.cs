@@ -117,20 +117,27 @@ namespace Headset {
                 Fail(s, Directory.Exists(host) ? "open failed: Is a directory" : "open failed: No such file or directory");
                 return;
             }
+            // DATA messages are gathered up to the max payload, and DONE rides with the last of them:
+            // a lone small WRTE after another would wait on delayed ACKs between the adb server and its client.
             long total = 0;
+            MemoryStream pending = new MemoryStream();
             using (FileStream fs = new FileStream(host, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
                 byte[] buf = new byte[65536];
                 int n;
                 while ((n = fs.Read(buf, 0, buf.Length)) > 0) {
-                    byte[] msg = new byte[8 + n];
-                    Encoding.ASCII.GetBytes("DATA").CopyTo(msg, 0);
-                    BitConverter.GetBytes((uint)n).CopyTo(msg, 4);
-                    Buffer.BlockCopy(buf, 0, msg, 8, n);
-                    if (!s.Write(msg)) return;
+                    byte[] head = Message("DATA", (uint)n);
+                    pending.Write(head, 0, head.Length);
+                    pending.Write(buf, 0, n);
                     total += n;
+                    if (pending.Length >= s.MaxPayload) {
+                        if (!s.Write(pending.ToArray())) return;
+                        pending.SetLength(0);
+                    }
                 }
             }
-            s.Write(Message("DONE", 0));
+            byte[] done = Message("DONE", 0);
+            pending.Write(done, 0, done.Length);
+            s.Write(pending.ToArray());
             Program.Log("pull " + Program.Canon(path) + " (" + total + " bytes)");
         }
 
