@@ -95,7 +95,6 @@ namespace Assembly_CSharp
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(420, 149);
-            this.ControlBox = false;
             this.Controls.Add(this.cancelButton);
             this.Controls.Add(this.label3);
             this.Controls.Add(this.progressBar1);
@@ -105,6 +104,9 @@ namespace Assembly_CSharp
             this.Name = "UpdateForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Mise à jour";
+            // Set after Text: Mono sizes the window without a caption when the control box
+            // goes while the title is still empty.
+            this.ControlBox = false;
             this.ResumeLayout(false);
             this.PerformLayout();
         }

@@ -41,13 +41,15 @@ namespace Assembly_CSharp {
             this.AutoScaleDimensions = new SizeF(6F, 13F);
             this.AutoScaleMode = AutoScaleMode.Font;
             this.ClientSize = new Size(264, 61);
-            this.ControlBox = false;
             this.Controls.Add(this.label1);
             this.FormBorderStyle = FormBorderStyle.FixedSingle;
             this.Name = "WaitForm";
             this.ShowInTaskbar = false;
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "Veuillez patienter";
+            // Set after Text: Mono sizes the window without a caption when the control box
+            // goes while the title is still empty.
+            this.ControlBox = false;
             this.ResumeLayout(false);
         }
     }

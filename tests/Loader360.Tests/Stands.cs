@@ -181,25 +181,5 @@ namespace Loader360.Tests
         }
 
         public static string Text(Control owner, string name) => Run(() => Field<Control>(owner, name).Text);
-
-        public static void Click(Control owner, string name) => Run(() => Field<Button>(owner, name).PerformClick());
-
-        /// <summary>
-        /// Answers the open message boxes (Program.ShowError and questions) with their first button,
-        /// and gives their texts.
-        /// </summary>
-        public static List<string> AnswerMessageBoxes()
-        {
-            List<string> texts = new List<string>();
-            foreach (Form box in Run(() => Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList()))
-            {
-                box.Invoke((MethodInvoker)(() =>
-                {
-                    texts.Add(string.Join("\n", box.Controls.Cast<Control>().Select(c => c.Text)));
-                    box.Controls.OfType<Button>().First().PerformClick();
-                }));
-            }
-            return texts;
-        }
     }
 }
