@@ -59,8 +59,9 @@ namespace Assembly_CSharp
 		{
 			string result = local_filename;
 			// A leading directory separator marks a path relative to the local folder, so the
-			// separator is stripped and the folder prepended.
-			if(local_filename.StartsWith(Path.DirectorySeparatorChar.ToString()))
+			// separator is stripped and the folder prepended. Paths in the program's own folder
+			// (the loader update) are absolute, as they also start with a separator on Unix.
+			if(local_filename.StartsWith(Path.DirectorySeparatorChar.ToString()) && !local_filename.StartsWith(Application.StartupPath))
 			{
 				result = Config.GetLocalFolder(true) + local_filename.Substring(1);
 			}

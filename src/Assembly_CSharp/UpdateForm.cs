@@ -44,7 +44,7 @@ namespace Assembly_CSharp
 
         private readonly List<Tuple<string, MTDownloadableItem>> filesToSerialize;
 
-        private List<string> pictures;
+        private List<string> pictures = new List<string>();
 
         private IContainer components;
 

@@ -16,12 +16,15 @@ namespace Loader360.Tests
         public const string AppFolder = "sdcard/Android/data/com.norlerio.metiers360/files/";
 
         /// <summary>
-        /// The reference lists of Program.Main, then UpdateForm until it closes.
+        /// The reference lists of Program.Main, then UpdateForm until it closes, answering its
+        /// question (if any) with the button given.
         /// </summary>
-        public static void Update(bool force = false)
+        public static void Update(bool force = false, string answer = null)
         {
             typeof(Program).GetMethod("LoadReferences", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
             UpdateForm form = Ui.Show(() => new UpdateForm(force));
+            if (answer != null)
+                Answer(answer);
             Stands.WaitFor(() => Ui.Run(() => form.IsDisposed || !form.Visible), 120);
         }
 

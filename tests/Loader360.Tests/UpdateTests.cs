@@ -43,30 +43,33 @@ namespace Loader360.Tests
         }
 
         [Fact]
-        public void Update_WithoutAdb_FetchesItThroughTheApi()
+        public void Update_WithoutLocalFolderNorAdb_CreatesOneAndFetchesAdbThroughTheApi()
         {
-            stands.Settings("client", "adb_path=", "skip_content_update=true", "skip_apk_update=true");
+            stands.Settings("client", "adb_path=", "local_folder=" + Path.Combine(stands.State, "new"), "skip_content_update=true", "skip_apk_update=true");
             Jobs.SignIn("client", "client360");
 
-            Jobs.Update();
+            Jobs.Update(answer: "Yes");
 
-            Assert.Equal(Jobs.LocalFile("platform-tools/adb.exe"), Config.GetADBPath());
-            Assert.True(new FileInfo(Config.GetADBPath()).Length > 1000);
+            Assert.EndsWith("platform-tools\\adb.exe", Config.GetADBPath());
+            Assert.True(new FileInfo(Jobs.LocalFile("platform-tools/adb.exe")).Length > 1000);
         }
 
         [Fact]
-        public void LoaderUpdate_Forced_UnpacksUpdateAndStartsTheUpdater()
+        public void LoaderUpdate_ForcedOnTheCommandLine_UnpacksUpdateAndStartsTheUpdater()
         {
             stands.Settings("logistic");
-            string updater = Path.Combine(Application.StartupPath, "update", "Updater360.exe");
-            if (File.Exists(updater))
-                File.Delete(updater);
+            Jobs.SignIn("logistique", "logistique360");
+            string loader = Path.Combine(stands.State, "loader");
+            Directory.CreateDirectory(Config.GetLocalFolder(false));
+            Directory.CreateDirectory(Path.Combine(stands.State, "config", "Loader360"));
+            File.Copy(Config.settings_file, Path.Combine(stands.State, "config", "Loader360", "settings.ini"), true);
+            Stands.Run("cp", "-r " + Path.Combine(Stands.Root, "src", "bin", "Debug", "net48") + " " + loader);
 
-            Jobs.Update(true);
+            string output = Stands.Run("sh", "-c \"cd " + loader + " && XDG_CONFIG_HOME=" + stands.State + "/config timeout 120 mono Loader360.exe -f\"");
 
-            Assert.True(File.Exists(updater));
-            Assert.False(File.Exists(Path.Combine(Application.StartupPath, "update.zip")));
-            Assert.Contains("GET /files/update.zip", stands.ApiLog);
+            Assert.True(File.Exists(Path.Combine(loader, "update", "Updater360.exe")), output);
+            Assert.False(File.Exists(Path.Combine(loader, "update.zip")));
+            Assert.Contains("Updater360 stand-in ran", output);
         }
     }
 }
