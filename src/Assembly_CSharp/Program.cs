@@ -99,13 +99,25 @@ namespace Assembly_CSharp
         public static void ShowError(string message)
         {
             Log(message, "Error");
-            MessageBox.Show(message, "Erreur", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            Show(message);
         }
 
         public static void ShowExceptionError(Exception ex)
         {
             Log(ex.ToString(), "Error");
-            MessageBox.Show("Une erreur est survenue :\n" + ex.Message, "Erreur", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            Show("Une erreur est survenue :\n" + ex.Message);
+        }
+
+        /// <summary>
+        /// Shows the error box on the thread of the open windows, whatever thread reports it.
+        /// </summary>
+        private static void Show(string message)
+        {
+            Form owner = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.IsHandleCreated && !f.IsDisposed);
+            if (owner != null && owner.InvokeRequired)
+                owner.Invoke((MethodInvoker)(() => MessageBox.Show(owner, message, "Erreur", MessageBoxButtons.OK, MessageBoxIcon.Error)));
+            else
+                MessageBox.Show(message, "Erreur", MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
 
         /// <summary>

@@ -22,9 +22,10 @@ namespace Loader360.Tests
         public static void Update(bool force = false, string answer = null)
         {
             typeof(Program).GetMethod("LoadReferences", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            bool fresh = !Directory.Exists(Config.GetLocalFolder(false));
             UpdateForm form = Ui.Show(() => new UpdateForm(force));
-            if (answer != null)
-                Answer(answer);
+            if (answer != null || fresh)
+                Answer(answer ?? "Yes");
             Stands.WaitFor(() => Ui.Run(() => form.IsDisposed || !form.Visible), 120);
         }
 
@@ -82,7 +83,11 @@ namespace Loader360.Tests
         {
             Stands.WaitFor(() => Ui.Run(() => Application.OpenForms.Cast<Form>().Any(IsMessageBox)));
             foreach (Form box in Ui.Run(() => Application.OpenForms.Cast<Form>().Where(IsMessageBox).ToList()))
-                box.Invoke((MethodInvoker)(() => box.Controls.OfType<Button>().First(b => b.Text == button).PerformClick()));
+                box.Invoke((MethodInvoker)(() =>
+                {
+                    Button[] buttons = box.Controls.OfType<Button>().ToArray();
+                    (buttons.FirstOrDefault(b => b.Text == button) ?? throw new InvalidOperationException(string.Join(",", buttons.Select(b => b.Text)))).PerformClick();
+                }));
         }
 
         private static bool IsMessageBox(Form form) => form.GetType().Name.Contains("MessageBox") && form.Visible;

@@ -34,6 +34,7 @@ namespace Loader360.Tests
             Run("ln", "-s " + Which("adb") + " " + Path.Combine(State, "tools", "adb.exe"));
             Run("ln", "-s " + Which("astcenc") + " " + Path.Combine(State, "tools", "astcenc.exe"));
             Run("adb", "start-server");
+            Run("adb", "disconnect");
             Start(Stub("Api"), ApiPort.ToString(), apiOutput);
             Start(Stub("Headset"), "--port 6001 --storage " + Storage(Pacific) + " --model Pacific --name \"Casque 1\"", null);
             Start(Stub("Headset"), "--port 6002 --storage " + Storage(Pico) + " --model Pico_G2_4K --name \"Casque 2\" --os 3.9.1 --refuse-app-folder", null);

@@ -1,0 +1,209 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Windows.Forms;
+using Assembly_CSharp;
+using Xunit;
+
+namespace Loader360.Tests
+{
+    [Collection("stands")]
+    public class HeadsetTests
+    {
+        private const string App = "com.norlerio.metiers360";
+        private readonly Stands stands;
+
+        public HeadsetTests(Stands stands)
+        {
+            this.stands = stands;
+        }
+
+        private static string Shell(string serial, string command) => Stands.Run("adb", "-s " + serial + " shell " + command).Trim();
+
+        private string AppFile(string serial, string path) => Path.Combine(stands.Storage(serial), Jobs.AppFolder + path);
+
+        /// <summary>
+        /// The logistic headsets window ("Casques") after an update of the local data, with the app
+        /// installed on the headset or not.
+        /// </summary>
+        private DeviceListForm Headsets(bool installed, params string[] settings)
+        {
+            stands.Settings("logistic", settings);
+            Jobs.Update();
+            Shell(Stands.Pacific, "pm uninstall " + App);
+            if (installed)
+                Stands.Run("adb", "-s " + Stands.Pacific + " install -r " + Jobs.LocalFile("packages/metiers360-pacific-1.2.apk"));
+            return Ui.Show(() => new DeviceListForm());
+        }
+
+        [Fact]
+        public void Client_SeesItsHeadsets_RefusesAnUnknownOne_AndDropsItWhenUnplugged()
+        {
+            stands.Settings("client");
+            Jobs.SignIn("client", "client360");
+            DeviceListForm form = Ui.Show(() => new DeviceListForm());
+
+            DeviceControl pico = Jobs.Row(form, Stands.Pico);
+            Stands.WaitFor(() => Ui.Text(pico, "statusText") == "Erreur : casque inconnu");
+            Jobs.Answer("OK");
+            DeviceControl pacific = Jobs.Row(form, Stands.Pacific);
+            Stands.WaitFor(() => Ui.Text(pacific, "nameBox") == "Casque 1" && !pacific.is_busy);
+            Assert.Equal("Oculus Go", Ui.Text(pacific, "modelBox"));
+            Assert.Equal("Pico G2 4K", Ui.Text(pico, "modelBox"));
+            Assert.NotEqual("Erreur : casque inconnu", Ui.Text(pacific, "statusText"));
+            Assert.Equal(87, Ui.Run(() => Ui.Field<ProgressBar>(pacific, "batteryBar").Value));
+
+            Stands.Run("adb", "disconnect " + Stands.Pico);
+            Stands.WaitFor(() => Ui.Run(() => pico.Parent == null));
+            Stands.WaitFor(() => Stands.Run("adb", "connect " + Stands.Pico).Contains("connected"));
+            Jobs.Close(form);
+        }
+
+        [Fact]
+        public void Install_LoadsAppAndContent_ThenUpdateBringsItUpToDate()
+        {
+            Directory.CreateDirectory(AppFile(Stands.Pacific, "groups/7"));
+            File.WriteAllText(AppFile(Stands.Pacific, "groups/7/data.dat"), "stale");
+            DeviceListForm form = Headsets(false);
+            DeviceControl row = Jobs.Row(form, Stands.Pacific);
+            Jobs.WaitStatus(row, "Application non installée");
+
+            Jobs.Click(row, "loadButton");
+            Jobs.WaitStatus(row, "Mise à jour nécessaire");
+
+            Assert.Contains("versionName=1.2", Shell(Stands.Pacific, "dumpsys package " + App));
+            Assert.Equal("1.2", Ui.Text(row, "versionBox"));
+            foreach (string file in new[] { "device.dat", "time.dat", "content.dat", "background.jpg", "groups/0/data.dat", "groups/0/background.jpg", "groups/1/thumb.jpg.astc", "quizzes/1/data.dat", "quizzes/1/questionBackground_11_.jpg", "videos/2/sub_fr.srt" })
+                Assert.True(File.Exists(AppFile(Stands.Pacific, file)), file);
+            // The Pacific takes the "hd" format (300 bytes), the only one it plays.
+            Assert.Equal(300, new FileInfo(AppFile(Stands.Pacific, "videos/1/video.mp4")).Length);
+            Assert.False(Directory.Exists(AppFile(Stands.Pacific, "groups/7")));
+            Assert.Contains("ping/device", stands.ApiLog);
+
+            Jobs.Click(row, "updateButton");
+            Jobs.WaitStatus(row, "A jour");
+            Jobs.Close(form);
+        }
+
+        [Fact]
+        public void PicoOnAnOldOs_AsksFirst_ThenCopiesToThePublicFolder_AndJoinsTheWifi()
+        {
+            stands.Settings("logistic", "wifi_ssid=Atelier", "wifi_wpa=secret");
+            Jobs.Update();
+            Shell(Stands.Pico, "pm uninstall " + App);
+            DeviceListForm form = Ui.Show(() => new DeviceListForm());
+            DeviceControl row = Jobs.Row(form, Stands.Pico);
+            Jobs.WaitStatus(row, "Application non installée");
+
+            Jobs.Click(row, "loadButton");
+            picoVersionBox box = Jobs.Dialog<picoVersionBox>();
+            box.Invoke((MethodInvoker)(() => Ui.Field<Button>(box, "cancelButton").PerformClick()));
+            Jobs.WaitStatus(row, "Application non installée");
+            Assert.Equal("", Shell(Stands.Pico, "pm list packages " + App));
+
+            Jobs.Click(row, "loadButton");
+            box = Jobs.Dialog<picoVersionBox>();
+            box.Invoke((MethodInvoker)(() => Ui.Field<Button>(box, "okButton").PerformClick()));
+            Jobs.WaitStatus(row, "Mise à jour nécessaire", 180);
+
+            string documents = Path.Combine(stands.Storage(Stands.Pico), "sdcard", "Documents");
+            Assert.True(File.Exists(Path.Combine(documents, "storage.db")));
+            Assert.True(Directory.GetFiles(documents, "*.dat").Count(f => Path.GetFileName(f).Length == 44) > 10);
+            Assert.False(File.Exists(AppFile(Stands.Pico, "groups/0/data.dat")));
+            Assert.Contains("Atelier", Shell(Stands.Pico, "dumpsys wifi"));
+            Assert.Equal("", Shell(Stands.Pico, "pm list packages com.steinwurf.adbjoinwifi"));
+            Jobs.Close(form);
+        }
+
+        [Fact]
+        public void UsageEvents_ArePostedToTheApi_ThenTheFileIsRemoved()
+        {
+            MTEvent e = new MTEvent();
+            e.AddEntry("videoId", "2");
+            e.AddEntry("duration", "42");
+            Directory.CreateDirectory(AppFile(Stands.Pacific, ""));
+            using (FileStream stream = File.Create(AppFile(Stands.Pacific, Config.events_videos_file)))
+                new BinaryFormatter().Serialize(stream, new List<MTEvent> { e });
+
+            DeviceListForm form = Headsets(false);
+            DeviceControl row = Jobs.Row(form, Stands.Pacific);
+            Jobs.WaitStatus(row, "Application non installée");
+
+            Assert.Contains("\"duration\":\"42\"", stands.ApiLog);
+            Assert.False(File.Exists(AppFile(Stands.Pacific, Config.events_videos_file)));
+            Jobs.Close(form);
+        }
+
+        private static void WaitReady(DeviceControl row)
+        {
+            Stands.WaitFor(() => Ui.Text(row, "statusText") is string status && (status == "A jour" || status == "Mise à jour nécessaire") && !row.is_busy, 120);
+        }
+
+        [Fact]
+        public void Uninstall_RemovesTheApp_AndResetInstallsItAgain()
+        {
+            DeviceListForm form = Headsets(true);
+            DeviceControl row = Jobs.Row(form, Stands.Pacific);
+            WaitReady(row);
+
+            Jobs.Click(row, "uninstallButton");
+            Jobs.Answer("Yes");
+            Jobs.WaitStatus(row, "Application non installée");
+            Assert.Equal("", Shell(Stands.Pacific, "pm list packages " + App));
+
+            Stands.Run("adb", "-s " + Stands.Pacific + " install -r " + Jobs.LocalFile("packages/metiers360-pacific-1.2.apk"));
+            Ui.Run(() => row.Init());
+            WaitReady(row);
+            int installs = Installs();
+            Jobs.Click(row, "resetButton");
+            Jobs.Answer("Yes");
+            Stands.WaitFor(() => Installs() > installs);
+            WaitReady(row);
+            Assert.Contains("versionName=1.2", Shell(Stands.Pacific, "dumpsys package " + App));
+            Jobs.Close(form);
+        }
+
+        private int Installs() => stands.ApiLog.Split('\n').Count(line => line.Contains("install_app"));
+
+        [Fact]
+        public void Kiosk_TurnsOnWithTheKioskApp_ThenOff()
+        {
+            DeviceListForm form = Headsets(true);
+            DeviceControl row = Jobs.Row(form, Stands.Pacific);
+            WaitReady(row);
+
+            Jobs.Click(row, "kioskButton");
+            Stands.WaitFor(() => Ui.Run(() => Ui.Field<Button>(row, "unKioskButton").Enabled) && !row.is_busy);
+            Assert.Equal("1", Shell(Stands.Pacific, "settings get global metiers360_kiosk"));
+            Assert.Contains("metiers360-pacific-kiosk-1.2.apk", File.ReadAllText(Jobs.LocalFile("loader.log")));
+
+            Jobs.Click(row, "unKioskButton");
+            Stands.WaitFor(() => Ui.Run(() => Ui.Field<Button>(row, "kioskButton").Enabled) && !row.is_busy);
+            Assert.Equal("0", Shell(Stands.Pacific, "settings get global metiers360_kiosk"));
+            Jobs.Close(form);
+        }
+
+        [Fact]
+        public void Return_DeclaresTheHeadsetReturnedWithItsReason()
+        {
+            stands.Settings("logistic");
+            DeviceListForm form = Ui.Show(() => new DeviceListForm(true));
+            DeviceControl row = Jobs.Row(form, Stands.Pacific);
+            Stands.WaitFor(() => Ui.Run(() => Ui.Field<Button>(row, "returnButton").Enabled));
+
+            Jobs.Click(row, "returnButton");
+            ReturnDeviceForm dialog = Jobs.Dialog<ReturnDeviceForm>();
+            Assert.Equal(Stands.Pacific, Ui.Text(dialog, "serialBox"));
+            dialog.Invoke((MethodInvoker)(() =>
+            {
+                Ui.Field<TextBox>(dialog, "reasonBox").Text = "Écran cassé";
+                Ui.Field<Button>(dialog, "okButton").PerformClick();
+            }));
+
+            Stands.WaitFor(() => !Ui.Run(() => Ui.Field<Button>(row, "returnButton").Enabled));
+            Assert.Contains("Écran cassé", stands.ApiLog);
+            Jobs.Close(form);
+        }
+    }
+}
