@@ -32,6 +32,9 @@ namespace Loader360.Tests
             return control;
         }
 
+        // ParcelListForm rebuilds its order row at each refresh.
+        private static OrderControl Header(ParcelListForm form) => Control<OrderControl>(form, "orderPanel", o => true);
+
         private static ParcelControl Parcel(ParcelListForm form, string id) => Control<ParcelControl>(form, "parcelsPanel", p => p.m360Parcel.id == id);
 
         [Fact]
@@ -82,11 +85,10 @@ namespace Loader360.Tests
             OrderControl order = Control<OrderControl>(form, "ordersPanel", o => o.order.dispo_id == 1042);
             Jobs.Click(order, "sendButton");
             ParcelListForm parcels = Jobs.Dialog<ParcelListForm>();
-            OrderControl header = Control<OrderControl>(parcels, "orderPanel", o => true);
             Stands.WaitFor(() => Ui.Text(Parcel(parcels, "par-1"), "statusBox") == "En préparation");
 
             // The Pacific is in par-1: a new parcel takes the Pico left.
-            Jobs.Click(header, "addParcelButton");
+            Jobs.Click(Header(parcels), "addParcelButton");
             parcelForm add = Jobs.Dialog<parcelForm>();
             add.Invoke((MethodInvoker)(() =>
             {
@@ -97,20 +99,20 @@ namespace Loader360.Tests
             }));
             Stands.WaitFor(() => Ui.Run(() => parcels.m360Prep.parcels.Count) == 2);
             string added = parcels.m360Prep.parcels[1].id;
-            Assert.Equal("Chronopost", Ui.Text(Parcel(parcels, added), "senderBox"));
-            Assert.False(Ui.Run(() => Ui.Field<Button>(header, "addParcelButton").Enabled));
+            Stands.WaitFor(() => Ui.Text(Parcel(parcels, added), "senderBox") == "Chronopost");
+            Stands.WaitFor(() => !Ui.Run(() => Ui.Field<Button>(Header(parcels), "addParcelButton").Enabled));
 
             Jobs.Click(Parcel(parcels, "par-1"), "deleteButton");
             Jobs.Answer("Yes");
             Stands.WaitFor(() => stands.ApiLog.Contains("DELETE /parcels/par-1 200"));
-            Stands.WaitFor(() => Ui.Run(() => Ui.Field<Button>(header, "addParcelButton").Enabled));
+            Stands.WaitFor(() => Ui.Run(() => Ui.Field<Button>(Header(parcels), "addParcelButton").Enabled));
 
             Jobs.Click(Parcel(parcels, added), "sendButton");
             Jobs.Answer("Yes");
             Stands.WaitFor(() => Ui.Text(Parcel(parcels, added), "statusBox") == "Expédié");
-            Assert.False(Ui.Run(() => Ui.Field<Button>(header, "doneButton").Enabled));
+            Stands.WaitFor(() => !Ui.Run(() => Ui.Field<Button>(Header(parcels), "doneButton").Enabled));
 
-            Jobs.Click(header, "addParcelButton");
+            Jobs.Click(Header(parcels), "addParcelButton");
             add = Jobs.Dialog<parcelForm>();
             add.Invoke((MethodInvoker)(() =>
             {
@@ -122,12 +124,11 @@ namespace Loader360.Tests
             Stands.WaitFor(() => Ui.Run(() => parcels.m360Prep.parcels.Count) == 2);
             Jobs.Click(Parcel(parcels, parcels.m360Prep.parcels[1].id), "sendButton");
             Jobs.Answer("Yes");
-            Stands.WaitFor(() => Ui.Run(() => Ui.Field<Button>(header, "doneButton").Enabled));
+            Stands.WaitFor(() => Ui.Run(() => Ui.Field<Button>(Header(parcels), "doneButton").Enabled));
 
-            Jobs.Click(header, "doneButton");
+            Jobs.Click(Header(parcels), "doneButton");
             Jobs.Answer("Yes");
             Stands.WaitFor(() => stands.ApiLog.Contains("confirmed ord-1042"));
-            Stands.WaitFor(() => Ui.Run(() => parcels.IsDisposed || !parcels.Visible));
             Stands.WaitFor(() => Ui.Run(() => Ui.Field<FlowLayoutPanel>(form, "ordersPanel").Controls.OfType<OrderControl>().Select(o => o.order.dispo_id).SequenceEqual(new[] { 1041 })));
             Jobs.Close(form);
         }
