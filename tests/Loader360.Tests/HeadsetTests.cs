@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using Assembly_CSharp;
@@ -181,6 +183,31 @@ namespace Loader360.Tests
             Jobs.Click(row, "unKioskButton");
             Stands.WaitFor(() => Ui.Run(() => Ui.Field<Button>(row, "kioskButton").Enabled) && !row.is_busy);
             Assert.Equal("0", Shell(Stands.Pacific, "settings get global metiers360_kiosk"));
+            Jobs.Close(form);
+        }
+
+        [Fact]
+        public void AnotherApk_PickedFromTheModelBox_IsInstalled()
+        {
+            string apk = Path.Combine(stands.State, "other.apk");
+            using (ZipArchive zip = ZipFile.Open(apk, ZipArchiveMode.Create))
+            using (StreamWriter manifest = new StreamWriter(zip.CreateEntry("AndroidManifest.xml").Open()))
+                manifest.Write("<manifest package=\"com.example.other\" android:versionName=\"3.1\"/>");
+            DeviceListForm form = Headsets(true);
+            DeviceControl row = Jobs.Row(form, Stands.Pacific);
+            WaitReady(row);
+
+            Ui.Run(() => row.BeginInvoke((MethodInvoker)(() => typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Ui.Field<TextBox>(row, "modelBox"), new object[] { System.EventArgs.Empty }))));
+            Form dialog = null;
+            Stands.WaitFor(() => (dialog = Ui.Run(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Open"))) != null);
+            Ui.Run(() =>
+            {
+                dialog.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.Text == "").Text = apk;
+                dialog.Controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
+            });
+
+            Stands.WaitFor(() => Shell(Stands.Pacific, "pm list packages com.example.other") == "package:com.example.other");
+            WaitReady(row);
             Jobs.Close(form);
         }
 

@@ -38,7 +38,11 @@ namespace Loader360.Tests
             Start(Stub("Api"), ApiPort.ToString(), apiOutput);
             Start(Stub("Headset"), "--port 6001 --storage " + Storage(Pacific) + " --model Pacific --name \"Casque 1\"", null);
             Start(Stub("Headset"), "--port 6002 --storage " + Storage(Pico) + " --model Pico_G2_4K --name \"Casque 2\" --os 3.9.1 --refuse-app-folder", null);
-            Thread.Sleep(1500);
+            WaitFor(() =>
+            {
+                try { return new System.Net.WebClient().DownloadString("http://127.0.0.1:" + ApiPort + "/loader/logistic/0") != ""; }
+                catch (System.Net.WebException) { return false; }
+            });
             WaitFor(() =>
             {
                 Run("adb", "connect " + Pacific);
