@@ -41,13 +41,15 @@ namespace Loader360.Tests
             stands.Settings("client");
             Jobs.SignIn("client", "client360");
             DeviceListForm form = Ui.Show(() => new DeviceListForm());
-            Jobs.Row(form, Stands.Pacific);
+            DeviceControl pico = Jobs.Row(form, Stands.Pico);
+            Stands.WaitFor(() => Ui.Text(pico, "statusText") == "Erreur : casque inconnu");
+            Jobs.Answer("OK");
 
             Ui.Run(() => Ui.Field<ToolStripMenuItem>(form, "seDéconnecterToolStripMenuItem").PerformClick());
 
             Assert.True(Config.restart);
             Assert.Equal("", Config.GetAuthCookie());
-            Assert.True(Ui.Run(() => form.IsDisposed));
+            Stands.WaitFor(() => Ui.Run(() => form.IsDisposed));
             Config.restart = false;
         }
     }
