@@ -178,7 +178,7 @@ namespace Loader360.Tests
             Jobs.Click(row, "kioskButton");
             Stands.WaitFor(() => Ui.Run(() => Ui.Field<Button>(row, "unKioskButton").Enabled) && !row.is_busy);
             Assert.Equal("1", Shell(Stands.Pacific, "settings get global metiers360_kiosk"));
-            Assert.Contains("metiers360-pacific-kiosk-1.2.apk", File.ReadAllText(Jobs.LocalFile("loader.log")));
+            Assert.Contains("metiers360-pacific-kiosk-1.2.apk", Jobs.LoaderLog());
 
             Jobs.Click(row, "unKioskButton");
             Stands.WaitFor(() => Ui.Run(() => Ui.Field<Button>(row, "kioskButton").Enabled) && !row.is_busy);
