@@ -20,11 +20,7 @@ namespace Headset {
                 case "settings": return Settings(a);
                 case "dumpsys": return Dumpsys(a);
                 case "df": return Df();
-                case "date":
-                    DateTime now = DateTime.UtcNow;
-                    if (a.Count > 1 && a[1] == "+%s") return ((long)(now - new DateTime(1970, 1, 1)).TotalSeconds) + "\n";
-                    return now.ToString("ddd MMM ", CultureInfo.InvariantCulture) + now.Day.ToString().PadLeft(2) + now.ToString(" HH:mm:ss 'UTC' yyyy", CultureInfo.InvariantCulture) + "\n";
-                case "echo": return string.Join(" ", a.Skip(1)) + "\n";
+                case "date": return ((long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds) + "\n";
                 case "pm": return Pm(a.Skip(1).ToList(), s);
                 case "cmd":
                     if (a.Count > 1 && a[1] == "package") return Pm(a.Skip(2).ToList(), s);
@@ -166,12 +162,11 @@ namespace Headset {
                     return "Success\n";
                 case "enable":
                 case "disable":
-                case "disable-user":
                     lock (Program.StateLock) {
                         if (verb == "enable") Program.Disabled.Remove(arg); else Program.Disabled.Add(arg);
                         Program.SaveState();
                     }
-                    return "Package " + arg + " new state: " + (verb == "enable" ? "enabled" : verb == "disable" ? "disabled" : "disabled-user") + "\n";
+                    return "Package " + arg + " new state: " + (verb == "enable" ? "enabled" : "disabled") + "\n";
                 case "set-home-activity":
                     lock (Program.StateLock) { Program.Home = arg; Program.SaveState(); }
                     Program.Log("home activity " + arg);
