@@ -70,7 +70,7 @@ namespace Assembly_CSharp
             installed_app_version = null;
             type = Shell("getprop ro.product.model");
             device_name = Shell("settings get global device_name");
-            isKioskMode = Shell("settings get global metiers360_kiosk") == "1";
+            isKioskMode = Shell("settings get global kiosk_mode") == "1";
             if (long.TryParse(Shell("date +%s"), out long seconds))
                 deviceDateTime = DateTimeOffset.FromUnixTimeSeconds(seconds).LocalDateTime;
         }
@@ -118,8 +118,8 @@ namespace Assembly_CSharp
 
         public bool has_app() => app_version != "";
 
-        public void activeteKiosk() => Shell("settings put global metiers360_kiosk 1");
+        public void activeteKiosk() => Shell("settings put global kiosk_mode 1");
 
-        public void deactiveteKiosk() => Shell("settings put global metiers360_kiosk 0");
+        public void deactiveteKiosk() => Shell("settings put global kiosk_mode 0");
     }
 }

@@ -33,7 +33,6 @@ namespace Api
         static readonly object sync = new object();
         static readonly Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
         static readonly Dictionary<string, string> sessions = new Dictionary<string, string>();
-        static readonly JArray recorded = new JArray();
         static JObject data;
         static string baseUrl;
         static int parcelCounter = 1;
@@ -80,7 +79,7 @@ namespace Api
         {
             foreach (JObject package in data["packages"])
             {
-                string manifest = "<manifest package=\"" + package["package"] + "\" android:versionName=\"" + package["appVersion"] + "\"/>\n";
+                string manifest = "<manifest package=\"" + ((string)package["package"] ?? Assembly_CSharp.Config.package_name) + "\" android:versionName=\"" + package["appVersion"] + "\"/>\n";
                 files[(string)package["file"]] = Zip(new Dictionary<string, byte[]> { { "AndroidManifest.xml", Encoding.UTF8.GetBytes(manifest) } });
             }
             string adb = new[] { "/usr/lib/android-sdk/platform-tools/adb" }
@@ -275,8 +274,6 @@ namespace Api
             }
             if (m == "POST" && (p[0] == "events" || p[0] == "ping") && p.Length == 2 || m == "POST" && route == "returns")
             {
-                JObject record = new JObject { ["route"] = route, ["account"] = caller["username"], ["body"] = body };
-                recorded.Add(record);
                 return Reply.Ok(new JObject(), who + "recorded " + route + " " + body.ToString(Formatting.None));
             }
             if (m == "POST" && route == "ninox")

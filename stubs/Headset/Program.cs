@@ -64,8 +64,6 @@ namespace Headset {
             }
         }
 
-        internal static string DeviceName { get { lock (StateLock) return Settings["global/device_name"]; } }
-
         internal static void Log(string message) {
             Console.WriteLine("[" + DateTime.Now.ToString("HH:mm:ss") + " " + (Name ?? Model) + " :" + Port + "] " + message);
         }

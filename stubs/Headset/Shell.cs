@@ -70,11 +70,8 @@ namespace Headset {
         }
 
         static string GetProp(List<string> a) {
-            string maker = Program.Model.StartsWith("Pico", StringComparison.OrdinalIgnoreCase) ? "Pico" : "Oculus";
             Dictionary<string, string> props = new Dictionary<string, string> {
-                { "ro.product.model", Program.Model }, { "ro.product.name", Program.Model.ToLowerInvariant() },
-                { "ro.product.device", Program.Model.ToLowerInvariant() }, { "ro.product.manufacturer", maker },
-                { "ro.build.display.id", Program.Os }, { "ro.serialno", "HEADSET" + Program.Port },
+                { "ro.product.model", Program.Model }, { "ro.build.display.id", Program.Os },
             };
             string v;
             return (a.Count > 1 && props.TryGetValue(a[1], out v) ? v : "") + "\n";

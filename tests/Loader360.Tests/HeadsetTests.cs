@@ -13,7 +13,7 @@ namespace Loader360.Tests
     [Collection("stands")]
     public class HeadsetTests
     {
-        private const string App = "com.norlerio.metiers360";
+        private const string App = Config.package_name;
         private readonly Stands stands;
 
         public HeadsetTests(Stands stands)
@@ -23,7 +23,7 @@ namespace Loader360.Tests
 
         private static string Shell(string serial, string command) => Stands.Run("adb", "-s " + serial + " shell " + command).Trim();
 
-        private string AppFile(string serial, string path) => Path.Combine(stands.Storage(serial), Jobs.AppFolder + path);
+        private string AppFile(string serial, string path) => Path.Combine(stands.Storage(serial), Config.remote_folder.TrimStart('/') + path);
 
         /// <summary>
         /// The logistic headsets window ("Casques") after an update of the local data, with the app
@@ -35,7 +35,7 @@ namespace Loader360.Tests
             Jobs.Update();
             Shell(Stands.Pacific, "pm uninstall " + App);
             if (installed)
-                Stands.Run("adb", "-s " + Stands.Pacific + " install -r " + Jobs.LocalFile("packages/metiers360-pacific-1.2.apk"));
+                Stands.Run("adb", "-s " + Stands.Pacific + " install -r " + Jobs.LocalFile("packages/app-pacific-1.2.apk"));
             return Ui.Show(() => new DeviceListForm());
         }
 
@@ -154,7 +154,7 @@ namespace Loader360.Tests
             Jobs.WaitStatus(row, "Application non installée");
             Assert.Equal("", Shell(Stands.Pacific, "pm list packages " + App));
 
-            Stands.Run("adb", "-s " + Stands.Pacific + " install -r " + Jobs.LocalFile("packages/metiers360-pacific-1.2.apk"));
+            Stands.Run("adb", "-s " + Stands.Pacific + " install -r " + Jobs.LocalFile("packages/app-pacific-1.2.apk"));
             Ui.Run(() => row.Init());
             WaitReady(row);
             int installs = Installs();
@@ -177,12 +177,12 @@ namespace Loader360.Tests
 
             Jobs.Click(row, "kioskButton");
             Stands.WaitFor(() => Ui.Run(() => Ui.Field<Button>(row, "unKioskButton").Enabled) && !row.is_busy);
-            Assert.Equal("1", Shell(Stands.Pacific, "settings get global metiers360_kiosk"));
-            Assert.Contains("metiers360-pacific-kiosk-1.2.apk", Jobs.LoaderLog());
+            Assert.Equal("1", Shell(Stands.Pacific, "settings get global kiosk_mode"));
+            Assert.Contains("app-pacific-kiosk-1.2.apk", Jobs.LoaderLog());
 
             Jobs.Click(row, "unKioskButton");
             Stands.WaitFor(() => Ui.Run(() => Ui.Field<Button>(row, "kioskButton").Enabled) && !row.is_busy);
-            Assert.Equal("0", Shell(Stands.Pacific, "settings get global metiers360_kiosk"));
+            Assert.Equal("0", Shell(Stands.Pacific, "settings get global kiosk_mode"));
             Jobs.Close(form);
         }
 

@@ -13,8 +13,6 @@ namespace Loader360.Tests
     /// </summary>
     public static class Jobs
     {
-        public const string AppFolder = "sdcard/Android/data/com.norlerio.metiers360/files/";
-
         /// <summary>
         /// The reference lists of Program.Main, then UpdateForm until it closes, answering its
         /// question (if any) with the button given.

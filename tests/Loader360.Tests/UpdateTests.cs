@@ -31,7 +31,7 @@ namespace Loader360.Tests
             Jobs.Update();
 
             Assert.Equal(4, Directory.GetFiles(Jobs.LocalFile("packages"), "*.apk").Length);
-            Assert.Equal("/packages/metiers360-pacific-kiosk-1.2.apk", Config.GetPackage("Pacific", true).Item1);
+            Assert.Equal("/packages/app-pacific-kiosk-1.2.apk", Config.GetPackage("Pacific", true).Item1);
             Assert.Equal("1.0", Config.GetPackage("ADB", false).Item2);
             Assert.True(File.Exists(Jobs.LocalFile("groups/0/background.jpg.astc")));
             Assert.True(File.Exists(Jobs.LocalFile("quizzes/1/questionBackground_11_.jpg")));
