@@ -15,10 +15,10 @@ public class SerializableColor
             // Channels are stored as 0..1 floats and cast down, so 0.5 gives (int)127.5 = 127;
             // values outside 0..1 make FromArgb throw.
             return Color.FromArgb(
+                (int)(255 * colorStore[3]),
                 (int)(255 * colorStore[0]),
                 (int)(255 * colorStore[1]),
-                (int)(255 * colorStore[2]),
-                (int)(255 * colorStore[3])
+                (int)(255 * colorStore[2])
             );
         }
         set{

@@ -61,6 +61,8 @@ namespace Assembly_CSharp {
 				var sb = String.Concat(bytes.Select(b => b.ToString("x2")));
 				Log("Calculated hash : " + sb);
 				m360Device.contentHash = sb;
+				// Only a hash read from the headset that matches sets it back to true.
+				m360Device.upToDate = false;
 
 				try {
 					using(var client = new SyncService(new AdbSocket(new IPEndPoint(IPAddress.Loopback, 5037)), m360Device.adbDevice)) {

@@ -108,8 +108,8 @@ namespace Assembly_CSharp {
                     } else {
                         Program.ShowError("Impossible de charger l'application sur ce casque.\nAPK manquant pour ce type d'appareil.");
                     }
-                } catch (PackageInstallationException) {
-                    Log("app already installed, skipping.");
+                } catch (PackageInstallationException e) {
+                    Log("app not installed (" + e.Message + "), skipping.");
                 }
 
                 // installThread stops being alive when a cancel has been requested. Each
@@ -335,15 +335,15 @@ namespace Assembly_CSharp {
                                         // video_files and supports this device type becomes
                                         // video.mp4. At most one format is chosen per video.
                                         foreach (VideoFormat format in Config.VideoFormats.Values) {
+                                            string video_file_path = video_source_folder + format.Name + ".mp4";
+                                            // Every known format file is taken out of the generic
+                                            // file list, even the ones not chosen and when the video
+                                            // lists none, so the others are never copied under their
+                                            // own names.
+                                            if (video_files.Contains(video_file_path)) {
+                                                video_files.Remove(video_file_path);
+                                            }
                                             foreach (dynamic video_file in video.video_files) {
-                                                string video_file_path = video_source_folder + format.Name + ".mp4";
-                                                // Every known format file is taken out of the
-                                                // generic file list, even the ones not chosen, so
-                                                // the others are never copied under their own names.
-                                                if (video_files.Contains(video_file_path)) {
-                                                    video_files.Remove(video_file_path);
-                                                }
-
                                                 if (File.Exists(video_file_path) && !added_format) {
                                                     if (format.Name == (string)video_file.type && format.Devices.Contains(m360Device.type)) {
                                                         Console.WriteLine("We need format " + format.Name + " for device " + m360Device.type);
@@ -566,15 +566,18 @@ namespace Assembly_CSharp {
                                 // temporary file first, so they are pushed through the same
                                 // file-stream path. The temporary file is deleted afterwards.
                                 string tmp_path = Path.GetTempFileName();
-                                FileStream streamWrite = File.Open(tmp_path, FileMode.Open, FileAccess.Write);
-                                push.data_stream.CopyTo(streamWrite);
-                                streamWrite.Close();
-                                using (FileStream stream = File.Open(tmp_path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
-                                    Log("Pushing file " + push.file_destination);
-                                    syncService.Push(stream, push.file_destination, 777, DateTime.Now, progress, cancellationTokenSource.Token);
-                                    stream.Close();
-                                };
-                                File.Delete(tmp_path);
+                                try {
+                                    using (FileStream streamWrite = File.Open(tmp_path, FileMode.Open, FileAccess.Write)) {
+                                        push.data_stream.CopyTo(streamWrite);
+                                    }
+                                    using (FileStream stream = File.Open(tmp_path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
+                                        Log("Pushing file " + push.file_destination);
+                                        syncService.Push(stream, push.file_destination, 777, DateTime.Now, progress, cancellationTokenSource.Token);
+                                        stream.Close();
+                                    };
+                                } finally {
+                                    File.Delete(tmp_path);
+                                }
                             }
                             // Added only after a push completes, so the progress callback never
                             // counts a file twice.
@@ -670,6 +673,14 @@ namespace Assembly_CSharp {
                 Log("something went wrong.");
                 Log(e.Message);
                 is_busy = false;
+            } catch (Exception e) when (!(e is ThreadAbortException)) {
+                // Any other failure (a local file, two pushes to one destination) ends the update
+                // with an error and reloads the row, instead of killing the thread with the row
+                // left busy.
+                Program.ShowExceptionError(e);
+                is_busy = false;
+                loadThread = new Thread(LoadDevice);
+                loadThread.Start();
             }
         }
 

@@ -226,13 +226,13 @@ namespace Assembly_CSharp
         public dynamic LoadJSON(string url)
         {
             var webrequest = WebRequest.Create(url);
-            var webresponse = (HttpWebResponse)webrequest.GetResponse();
-            var sm = webresponse.GetResponseStream();
-            var sr = new StreamReader(sm);
-            string jsonstring = sr.ReadToEnd();
-            sr.Close();
-            sm.Close();
-            webresponse.Close();
+            string jsonstring;
+            using (var webresponse = (HttpWebResponse)webrequest.GetResponse())
+            using (var sm = webresponse.GetResponseStream())
+            using (var sr = new StreamReader(sm))
+            {
+                jsonstring = sr.ReadToEnd();
+            }
             return Newtonsoft.Json.JsonConvert.DeserializeObject(jsonstring);
         }
 

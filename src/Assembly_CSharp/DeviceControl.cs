@@ -82,17 +82,17 @@ namespace Assembly_CSharp
 
 		public void Init(bool checkSettingApp = false)
 		{
-			this.fastLoad = checkSettingApp;
 			// A running load is aborted before a new one starts, so only one LoadDevice thread
-			// fills this row. fastLoad and is_busy are reset because the aborted thread cannot
-			// clear them itself, and a stale is_busy would make the new LoadDevice return at once.
+			// fills this row. is_busy is reset because the aborted thread cannot clear it itself,
+			// and a stale is_busy would make the new LoadDevice return at once. fastLoad is set
+			// after the abort, so the new load gets the flag asked for.
 			if (this.loadThread != null && this.loadThread.IsAlive)
 			{
 				this.Log("Stopping init thread.");
-				this.fastLoad = false;
 				this.is_busy = false;
 				this.loadThread.Abort();
 			}
+			this.fastLoad = checkSettingApp;
 			this.Log("Starting init thread.");
 			this.loadThread = new System.Threading.Thread(new ThreadStart(this.LoadDevice));
 			this.loadThread.Start();
@@ -446,8 +446,9 @@ namespace Assembly_CSharp
 
 					}
 				}
-				catch (AdbException)
+				catch (AdbException e)
 				{
+					this.Log(e.Message);
 				}
 				// force is passed because is_busy is still true at this point. Without it,
 				// RefreshButtons would skip the update.

@@ -15,6 +15,7 @@ namespace Assembly_CSharp
         private readonly System.Collections.Generic.List<M360Device> client_devices;
         private readonly string mode;
         private WaitForm waitForm = null;
+        private DeviceMonitor monitor;
 
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
@@ -210,11 +211,15 @@ namespace Assembly_CSharp
         }
 
         /// <summary>
-        /// Runs on FormClosing and stops every row's work. It casts each child of devicesPanel to
-        /// DeviceControl, so only DeviceControls may be added there.
+        /// Runs on FormClosing and stops the device monitor and every row's work. It casts each
+        /// child of devicesPanel to DeviceControl, so only DeviceControls may be added there.
         /// </summary>
         public void Cancel(object sender, System.ComponentModel.CancelEventArgs e)
         {
+            if (this.monitor != null)
+            {
+                this.monitor.Dispose();
+            }
             foreach (DeviceControl dControl in this.devicesPanel.Controls)
             {
                 dControl.Cancel();
@@ -398,7 +403,7 @@ namespace Assembly_CSharp
             AdbClient client = new AdbClient();
             // Connect and disconnect handlers run on the monitor's thread, which is why each one
             // marshals to the UI through Invoke.
-            DeviceMonitor monitor = new DeviceMonitor(Program.getAdbSocket(), null);
+            monitor = new DeviceMonitor(Program.getAdbSocket(), null);
             monitor.DeviceConnected += new System.EventHandler<SharpAdbClient.DeviceDataEventArgs>(this.OnDeviceConnected);
             monitor.DeviceDisconnected += new System.EventHandler<SharpAdbClient.DeviceDataEventArgs>(this.OnDeviceDisconnected);
             monitor.Start();

@@ -119,9 +119,9 @@ namespace Assembly_CSharp
 		
         public void Completed(object sender, AsyncCompletedEventArgs e)
         {
-        	// Runs after cancel or error too, so a ".part" left by a failed transfer is still
-        	// moved into place.
-        	if(File.Exists(get_local_filename()+".part"))
+        	// Runs after cancel or error too: only a finished transfer's ".part" is moved into
+        	// place, so a good file is never replaced by a partial one.
+        	if(e.Error == null && !e.Cancelled && File.Exists(get_local_filename()+".part"))
         	{
         		// rename file with extension .part to it's real filename
         		if(File.Exists(get_local_filename()))

@@ -112,15 +112,16 @@ namespace Assembly_CSharp
 			int orderProducts = 0, preparedProducts=0;
 			foreach (M360Product product in this.products)
 			{
-				// Matching is by product_id across every parcel, so quantityLeft goes negative
-				// when parcels hold more than ordered.
+				// Matching is by order line across every parcel, so two lines of one product each
+				// lose only what was packed for them, and quantityLeft goes negative when parcels
+				// hold more than ordered.
 				product.quantityLeft = (int)product.quantity;
 				orderProducts+=(int)product.quantity;
 				foreach (M360Parcel parcel in this.parcels)
 				{
 					foreach (M360Product parcelProduct in parcel.products)
 					{
-						if (parcelProduct.product_id == product.product_id)
+						if (parcelProduct.id == product.id)
 						{
 							product.quantityLeft -= (int)parcelProduct.quantity;
 							preparedProducts += (int)parcelProduct.quantity;

@@ -380,9 +380,10 @@ namespace Assembly_CSharp
                 // ConfirmOrder runs off the UI thread so that the modal wait form can show.
                 // ShowDialog returns once ConfirmOrder closes that form, and only then are device
                 // lists closed.
+                // The wait form is made before the worker starts, so ConfirmOrder always finds it.
+                waitForm = new WaitForm();
                 Thread t = new Thread(ConfirmOrder);
                 t.Start();
-                waitForm = new WaitForm();
                 waitForm.ShowDialog();
                 foreach (Form f in Application.OpenForms)
                 {

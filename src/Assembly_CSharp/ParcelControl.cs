@@ -61,11 +61,14 @@ namespace Assembly_CSharp
 
             // Column 1 holds the order number. A width of 0 hides it when order numbers are not
             // used.
-            if (Config.use_order_numbers) {
-                this.tableLayoutPanel1.ColumnStyles[1].Width = 150;
-            } else {
-                this.tableLayoutPanel1.ColumnStyles[1].Width = 0;
-            }
+            // The layout is changed on the UI thread.
+            Invoke((MethodInvoker)delegate {
+                if (Config.use_order_numbers) {
+                    this.tableLayoutPanel1.ColumnStyles[1].Width = 150;
+                } else {
+                    this.tableLayoutPanel1.ColumnStyles[1].Width = 0;
+                }
+            });
 
             LoadParcel();
         }
@@ -249,10 +252,10 @@ namespace Assembly_CSharp
 
             if (result == DialogResult.Yes) {
                 // The worker starts before ShowDialog because ShowDialog blocks this thread until
-                // the worker closes the dialog.
+                // the worker closes the dialog, and after the dialog is made so that it finds it.
+                waitForm = new WaitForm();
                 Thread t = new Thread(DeleteParcel);
                 t.Start();
-                waitForm = new WaitForm();
                 waitForm.ShowDialog();
             }
         }
@@ -268,9 +271,9 @@ namespace Assembly_CSharp
                     // number.
                     this.m360Parcel = form.parcel;
 
+                    waitForm = new WaitForm();
                     Thread t = new Thread(ConfirmParcel);
                     t.Start();
-                    waitForm = new WaitForm();
                     waitForm.ShowDialog();
                 }
             } else {
@@ -282,9 +285,9 @@ namespace Assembly_CSharp
                 );
 
                 if (result == DialogResult.Yes) {
+                    waitForm = new WaitForm();
                     Thread t = new Thread(ConfirmParcel);
                     t.Start();
-                    waitForm = new WaitForm();
                     waitForm.ShowDialog();
                 }
             }

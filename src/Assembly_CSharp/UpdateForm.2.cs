@@ -23,7 +23,7 @@ namespace Assembly_CSharp
                 // progress counters untouched.
                 itemsTotal += packages.Count;
                 threadsRequestsDone++;
-                if (Directory.Exists(Config.GetLocalFolder(true)))
+                if (Directory.Exists(Config.GetLocalFolder(true) + Config.folder_packages))
                 {
                     existingFiles.AddRange(Directory.GetFiles(Config.GetLocalFolder(true) + Config.folder_packages, "*", SearchOption.AllDirectories).ToList());
                 }

@@ -24,7 +24,7 @@ namespace Assembly_CSharp
 				itemsTotal += dynGroups.Count;
 				threadsRequestsDone++;
 
-				if (Directory.Exists(Config.GetLocalFolder(true)))
+				if (Directory.Exists(Config.GetLocalFolder(true) + Config.folder_groups))
 				{
 					// Save existing files for comparision later
 					existingFiles.AddRange(Directory.GetFiles(Config.GetLocalFolder(true) + Config.folder_groups, "*", SearchOption.AllDirectories).ToList());

@@ -21,7 +21,7 @@ namespace Assembly_CSharp
 				// The total grows by one per quiz, not per queued download.
 				this.itemsTotal = (int)(this.itemsTotal + quizzes.Count);
 				this.threadsRequestsDone++;
-				if (Directory.Exists(Config.GetLocalFolder(true)))
+				if (Directory.Exists(Config.GetLocalFolder(true) + Config.folder_quizzes))
 				{
 					// Stored files are collected so that queued downloads can be matched against
 					// what is already on disk.

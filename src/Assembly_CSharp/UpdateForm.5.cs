@@ -22,7 +22,7 @@ namespace Assembly_CSharp {
                 itemsTotal += (int)( result.Count );
                 threadsRequestsDone++;
 
-                if ( Directory.Exists( Config.GetLocalFolder(true) ) ) {
+                if ( Directory.Exists( Config.GetLocalFolder(true) + Config.folder_videos ) ) {
                     existingFiles.AddRange( Directory.GetFiles( Config.GetLocalFolder(true) + Config.folder_videos, "*", SearchOption.AllDirectories ).ToList());
                 }
                 
@@ -68,7 +68,7 @@ namespace Assembly_CSharp {
 								//Yes, let's see if we have a format file that corresponds with it.
 								foreach ( dynamic format in video.video_files ) {
 
-									if ( (int)format.fileSize == new FileInfo(videoLegacyName).Length ) {
+									if ( (long)format.fileSize == new FileInfo(videoLegacyName).Length ) {
 										Log("Found corresponding format! " + (string)format.Name);
 										//Found it. Does it's final name exist?
 										string finalName = Config.GetLocalFolder(true) + videoBaseFolder.Replace("\\", "/") + "/" + (string)format.type + ".mp4";

@@ -252,7 +252,7 @@ namespace Assembly_CSharp
                         }
                         Process convmd = new Process();
                         convmd.StartInfo.FileName = astcenc;
-                        convmd.StartInfo.Arguments = "-cl " + source + " " + target + " 6x6 -thorough -yflip";
+                        convmd.StartInfo.Arguments = "-cl \"" + source + "\" \"" + target + "\" 6x6 -thorough -yflip";
                         convmd.StartInfo.CreateNoWindow = true;
                         convmd.StartInfo.UseShellExecute = false;
                         convmd.StartInfo.RedirectStandardOutput = true;
@@ -289,10 +289,15 @@ namespace Assembly_CSharp
                     Log("Creating Directory " + update_folder);
                 }
                 Log("Decompressing " + update_zip);
-                FileStream zipStream = File.OpenRead(update_zip);
-                ZipArchive archive = new ZipArchive(zipStream);
+                using (FileStream zipStream = File.OpenRead(update_zip))
+                using (ZipArchive archive = new ZipArchive(zipStream))
                 foreach (ZipArchiveEntry entry in archive.Entries)
                 {
+                    // Folder entries have no name and no content: their folders are made below.
+                    if (entry.Name == "")
+                    {
+                        continue;
+                    }
                     string destination = update_folder + Path.DirectorySeparatorChar + entry.FullName;
                     if (!IsInsideFolder(update_folder, destination))
                     {
@@ -305,13 +310,12 @@ namespace Assembly_CSharp
                     {
                         Directory.CreateDirectory(destinationdir);
                     }
-                    FileStream outfile = File.OpenWrite(destination);
-                    Stream instream = entry.Open();
-                    instream.CopyTo(outfile);
-                    instream.Close();
-                    outfile.Close();
+                    using (FileStream outfile = File.Create(destination))
+                    using (Stream instream = entry.Open())
+                    {
+                        instream.CopyTo(outfile);
+                    }
                 }
-                zipStream.Close();
                 if (File.Exists(updater))
                 {
                     Process convmd = new Process();
@@ -376,6 +380,11 @@ namespace Assembly_CSharp
                         File.Delete(path);
                     }
                     downloadQueue.Add(new M360Download(this, path, Config.loader_url_base + (string)loaderjson.First, (string)loaderjson.First, 0L));
+                    while (!downloadQueue[0].HasFileSize())
+                    {
+                        Thread.Sleep(50);
+                    }
+                    totalBytes = downloadQueue[0].filesize;
                 }
                 else
                 {
@@ -404,6 +413,7 @@ namespace Assembly_CSharp
                                     Close();
                                     Application.Exit();
                                 });
+                                return;
                             }
                             else
                             {
@@ -565,6 +575,10 @@ namespace Assembly_CSharp
                             Close();
                         }
                     });
+                    if (cancel)
+                    {
+                        return;
+                    }
                     continue;
                 }
                 Console.WriteLine("Accessing folder at : " + Config.GetLocalFolder(true));
@@ -627,8 +641,7 @@ namespace Assembly_CSharp
                 }
             } while (!ready_to_start);
             string apk = Config.GetADBPath();
-            apk.ToLower();
-            if (!File.Exists(apk) || Path.GetFileName(apk) != "adb.exe")
+            if (!File.Exists(apk) || Path.GetFileName(apk).ToLower() != "adb.exe")
             {
                 label2.Invoke((MethodInvoker)delegate
                 {
@@ -648,7 +661,7 @@ namespace Assembly_CSharp
                 });
                 try
                 {
-                    ZipArchive zip = new ZipArchive(stream.Result);
+                    using (ZipArchive zip = new ZipArchive(stream.Result))
                     foreach (ZipArchiveEntry entry in zip.Entries)
                     {
                         if (entry.Name != "")
@@ -669,11 +682,11 @@ namespace Assembly_CSharp
                             {
                                 Directory.CreateDirectory(destinationdir);
                             }
-                            FileStream outfile = File.OpenWrite(destination);
-                            Stream instream = entry.Open();
-                            instream.CopyTo(outfile);
-                            instream.Close();
-                            outfile.Close();
+                            using (FileStream outfile = File.Create(destination))
+                            using (Stream instream = entry.Open())
+                            {
+                                instream.CopyTo(outfile);
+                            }
                         }
                     }
                 }
@@ -682,7 +695,7 @@ namespace Assembly_CSharp
                     Program.ShowError("Une erreur est survenue lors de l'installation d'ADB.");
                 }
             }
-            if (!File.Exists(apk) || Path.GetFileName(apk) != "adb.exe")
+            if (!File.Exists(apk) || Path.GetFileName(apk).ToLower() != "adb.exe")
             {
                 Invoke((MethodInvoker)delegate
                 {

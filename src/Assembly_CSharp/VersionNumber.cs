@@ -5,8 +5,9 @@ namespace Assembly_CSharp
     public class VersionNumber
     {
         private readonly string[] subs;
+        private readonly char separator;
 
-        public VersionNumber(string number, char separator = '.') { subs = number.Split(separator); }
+        public VersionNumber(string number, char separator = '.') { subs = number.Split(separator); this.separator = separator; }
         public int GetSub(int index)
         {
             // Parts past the end read as zero, so "1.2" and "1.2.0" give the same parts.
@@ -32,8 +33,8 @@ namespace Assembly_CSharp
             if (this == other) return true;
 
             var other_ = other as VersionNumber;
-            // Only this side's parts are walked. Extra parts on the other side are never read.
-            for(int i=0;i<subs.Length;i++)
+            // The parts of the longer side are walked, so extra parts on either side are read.
+            for(int i=0;i<Math.Max(subs.Length, other_.subs.Length);i++)
             {
                 if (GetSub(i) != other_.GetSub(i)) return false;
             }
@@ -43,17 +44,22 @@ namespace Assembly_CSharp
 
         public override string ToString()
         {
-            string final = "";
-            // Parts are joined with no separator, so "1.2.3" prints as "123".
-            foreach (var s in subs) final += s;
-            return final;
+            // Parts are joined with their separator, so "1.2.3" prints as "1.2.3".
+            return string.Join(separator.ToString(), subs);
         }
 
         /// <summary>
-        /// The hash is per instance, so two equal versions can hash differently in a dictionary or
-        /// set.
+        /// The hash is taken from the parts without the trailing zero ones, so equal versions such as
+        /// "1.2" and "1.2.0" hash alike.
         /// </summary>
-        public override int GetHashCode() { return base.GetHashCode(); }
+        public override int GetHashCode()
+        {
+            int last = subs.Length;
+            while (last > 0 && GetSub(last - 1) == 0) last--;
+            int hash = 0;
+            for (int i = 0; i < last; i++) hash = hash * 31 + GetSub(i);
+            return hash;
+        }
 
         public static bool operator <(VersionNumber a, VersionNumber b)
         {
@@ -62,7 +68,7 @@ namespace Assembly_CSharp
             // loop.
             if (a == b) return false;
 
-            for(int i=0;i<a.subs.Length;i++)
+            for(int i=0;i<Math.Max(a.subs.Length, b.subs.Length);i++)
             {
                 if(i == Math.Max(a.subs.Length, b.subs.Length) - 1)
                 {
@@ -83,29 +89,31 @@ namespace Assembly_CSharp
             if (a == null || b == null) return false;
             if (a == b) return false;
 
-            for (int i = 0; i < a.subs.Length; i++)
+            for (int i = 0; i < Math.Max(a.subs.Length, b.subs.Length); i++)
             {
-                if (i == Math.Max(a.subs.Length, b.subs.Length))
+                if (i == Math.Max(a.subs.Length, b.subs.Length) - 1)
                 {
-                    if (a.GetSub(i) > b.GetSub(i)) return false;
+                    if (a.GetSub(i) > b.GetSub(i)) return true;
                 }
                 else
                 {
-                    if (a.GetSub(i) > b.GetSub(i)) return false;
+                    if (a.GetSub(i) > b.GetSub(i)) return true;
+                    if (a.GetSub(i) < b.GetSub(i)) return false;
                 }
             }
 
-            return true;
+            return false;
         }
 
 
         public static bool operator <=(VersionNumber a, VersionNumber b)
         {
             if (a == null || b == null) return false;
-            if (a == b) return false;
+            if (a == b) return true;
 
-            for (int i = 0; i < a.subs.Length; i++)
+            for (int i = 0; i < Math.Max(a.subs.Length, b.subs.Length); i++)
             {
+                if (a.GetSub(i) < b.GetSub(i)) return true;
                 if (a.GetSub(i) > b.GetSub(i)) return false;
             }
 
@@ -115,10 +123,11 @@ namespace Assembly_CSharp
         public static bool operator >=(VersionNumber a, VersionNumber b)
         {
             if (a == null || b == null) return false;
-            if (a == b) return false;
+            if (a == b) return true;
 
-            for (int i = 0; i < a.subs.Length; i++)
+            for (int i = 0; i < Math.Max(a.subs.Length, b.subs.Length); i++)
             {
+                if (a.GetSub(i) > b.GetSub(i)) return true;
                 if (a.GetSub(i) < b.GetSub(i)) return false;
             }
 

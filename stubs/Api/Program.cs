@@ -95,7 +95,8 @@ namespace Api
             }
             if (File.Exists(updater))
             {
-                files[(string)data["loader"]["file"]] = Zip(new Dictionary<string, byte[]> { { "Updater360.exe", File.ReadAllBytes(updater) } });
+                // Zip tools write a folder as an entry of its own, as "lib/" here.
+                files[(string)data["loader"]["file"]] = Zip(new Dictionary<string, byte[]> { { "lib/", new byte[0] }, { "Updater360.exe", File.ReadAllBytes(updater) } });
             }
             else
             {

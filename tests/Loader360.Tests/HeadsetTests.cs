@@ -60,6 +60,12 @@ namespace Loader360.Tests
             Stands.WaitFor(() => Ui.Run(() => pico.Parent == null));
             Stands.WaitFor(() => Stands.Run("adb", "connect " + Stands.Pico).Contains("connected"));
             Jobs.Close(form);
+
+            // A closed window follows the headsets no more.
+            Stands.Run("adb", "disconnect " + Stands.Pico);
+            Stands.WaitFor(() => Stands.Run("adb", "connect " + Stands.Pico).Contains("connected"));
+            System.Threading.Thread.Sleep(2000);
+            Assert.DoesNotContain("Handle unavailable", Jobs.LoaderLog());
         }
 
         [Fact]
@@ -85,6 +91,20 @@ namespace Loader360.Tests
 
             Jobs.Click(row, "updateButton");
             Jobs.WaitStatus(row, "A jour");
+
+            // Content that no longer matches the headset's hash needs an update again.
+            using (FileStream stream = File.Create(AppFile(Stands.Pacific, Config.device_content_hash_file)))
+                new BinaryFormatter().Serialize(stream, new MTContentHash("other"));
+            Ui.Run(() => row.Init());
+            Jobs.WaitStatus(row, "Mise à jour nécessaire");
+
+            // A local file gone from under the update ends it with an error, and the row is free.
+            string gone = Jobs.LocalFile("groups/0/gone.jpg");
+            Stands.Run("ln", "-s " + Jobs.LocalFile("missing.jpg") + " " + gone);
+            Jobs.Click(row, "updateButton");
+            Jobs.Answer("OK");
+            WaitReady(row);
+            File.Delete(gone);
             Jobs.Close(form);
         }
 

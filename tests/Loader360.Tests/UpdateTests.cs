@@ -19,10 +19,9 @@ namespace Loader360.Tests
         [Fact]
         public void Update_DownloadsContent_RemovesUnusedFiles_CompilesPictures()
         {
-            stands.Settings("logistic");
+            // A local folder with a space in its path, holding only some of its subfolders.
+            stands.Settings("logistic", "local_folder=" + Path.Combine(stands.State, "local data"));
             Directory.CreateDirectory(Jobs.LocalFile("videos/9"));
-            foreach (string folder in new[] { "groups", "quizzes", "packages" })
-                Directory.CreateDirectory(Jobs.LocalFile(folder));
             File.WriteAllText(Jobs.LocalFile("videos/9/old.mp4"), "old");
             // A legacy video.mp4 of the size of the "hd" format is renamed to hd.mp4.
             Directory.CreateDirectory(Jobs.LocalFile("videos/1"));
@@ -64,12 +63,34 @@ namespace Loader360.Tests
             Directory.CreateDirectory(Path.Combine(stands.State, "config", "Loader360"));
             File.Copy(Config.settings_file, Path.Combine(stands.State, "config", "Loader360", "settings.ini"), true);
             Stands.Run("cp", "-r " + Path.Combine(Stands.Root, "src", "bin", "Debug", "net48") + " " + loader);
+            // An older, larger updater is replaced whole.
+            Directory.CreateDirectory(Path.Combine(loader, "update"));
+            File.WriteAllBytes(Path.Combine(loader, "update", "Updater360.exe"), new byte[1 << 20]);
 
             string output = Stands.Run("sh", "-c \"cd " + loader + " && XDG_CONFIG_HOME=" + stands.State + "/config timeout 120 mono Loader360.exe -f\"");
 
             Assert.True(File.Exists(Path.Combine(loader, "update", "Updater360.exe")), output);
+            Assert.Equal(new FileInfo(Path.Combine(Stands.Root, "stubs", "Updater360", "bin", "Debug", "net48", "Updater360.exe")).Length, new FileInfo(Path.Combine(loader, "update", "Updater360.exe")).Length);
             Assert.False(File.Exists(Path.Combine(loader, "update.zip")));
             Assert.Contains("Updater360 stand-in ran", output);
+        }
+
+        [Fact]
+        public void Download_ThatFails_KeepsTheFileInPlace()
+        {
+            stands.Settings("logistic");
+            Directory.CreateDirectory(Config.GetLocalFolder(false));
+            File.WriteAllText(Jobs.LocalFile("kept.jpg"), "kept");
+            // A window is open while the loader downloads: its error box shows there.
+            AboutForm window = Ui.Show(() => new AboutForm());
+            M360Download download = new M360Download(Ui.Run(() => new UpdateForm()), "/kept.jpg", "http://127.0.0.1:8361/files/gone.jpg", "gone", 10);
+
+            download.Start();
+            Jobs.Answer("OK");
+
+            Stands.WaitFor(() => !download.busy);
+            Assert.Equal("kept", File.ReadAllText(Jobs.LocalFile("kept.jpg")));
+            Jobs.Close(window);
         }
     }
 }
