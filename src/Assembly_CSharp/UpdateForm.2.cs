@@ -25,7 +25,7 @@ namespace Assembly_CSharp
                 threadsRequestsDone++;
                 if (Directory.Exists(Config.GetLocalFolder(true) + Config.folder_packages))
                 {
-                    existingFiles.AddRange(Directory.GetFiles(Config.GetLocalFolder(true) + Config.folder_packages, "*", SearchOption.AllDirectories).ToList());
+                    lock (existingFiles) existingFiles.AddRange(Directory.GetFiles(Config.GetLocalFolder(true) + Config.folder_packages, "*", SearchOption.AllDirectories).ToList());
                 }
                 foreach (dynamic package in packages)
                 {
@@ -60,7 +60,7 @@ namespace Assembly_CSharp
                                 // run in kiosk mode.
                                 Config.SetPackage("ADB", localPath, (string)package.appVersion, false);
                             }
-                            downloadQueue.Add(new M360Download(this, localPath, (string)package.appPackage.url, (string)(package.appDevice + " (" + package.appVersion + ")"), (long)package.appPackage.appFilesize));
+                            lock (downloadQueue) downloadQueue.Add(new M360Download(this, localPath, (string)package.appPackage.url, (string)(package.appDevice + " (" + package.appVersion + ")"), (long)package.appPackage.appFilesize));
                         }
                         else
                         {

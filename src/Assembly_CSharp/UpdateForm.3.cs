@@ -27,7 +27,7 @@ namespace Assembly_CSharp
 				if (Directory.Exists(Config.GetLocalFolder(true) + Config.folder_groups))
 				{
 					// Save existing files for comparision later
-					existingFiles.AddRange(Directory.GetFiles(Config.GetLocalFolder(true) + Config.folder_groups, "*", SearchOption.AllDirectories).ToList());
+					lock (existingFiles) existingFiles.AddRange(Directory.GetFiles(Config.GetLocalFolder(true) + Config.folder_groups, "*", SearchOption.AllDirectories).ToList());
 				}
 
 				foreach (dynamic group in dynGroups)
@@ -39,17 +39,17 @@ namespace Assembly_CSharp
 						// Thumb and background
 						var path = $"{Path.DirectorySeparatorChar}{Config.folder_groups}{Path.DirectorySeparatorChar}";
 						string localFolder = path + group.id;
-						downloadQueue.Add(new M360Download(this, localFolder + Path.DirectorySeparatorChar + @"thumb.jpg", (string)group.thumbnail.links, "Groupe #" + (string)group.id, 0));
+						lock (downloadQueue) downloadQueue.Add(new M360Download(this, localFolder + Path.DirectorySeparatorChar + @"thumb.jpg", (string)group.thumbnail.links, "Groupe #" + (string)group.id, 0));
 						if (group.background.links != null)
 						{
-							downloadQueue.Add(new M360Download(this, localFolder + Path.DirectorySeparatorChar + @"background.jpg", (string)group.background.links, "Groupe #" + (string)group.id, 0));
+							lock (downloadQueue) downloadQueue.Add(new M360Download(this, localFolder + Path.DirectorySeparatorChar + @"background.jpg", (string)group.background.links, "Groupe #" + (string)group.id, 0));
 						}
 
 						if (group.files != null)
 						{
 							foreach (dynamic file in group.files)
 							{
-								downloadQueue.Add(new M360Download(this, localFolder + Path.DirectorySeparatorChar + file.local_name, (string)file.url, ""));
+								lock (downloadQueue) downloadQueue.Add(new M360Download(this, localFolder + Path.DirectorySeparatorChar + file.local_name, (string)file.url, ""));
 							}
 						}
 

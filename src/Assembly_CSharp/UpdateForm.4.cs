@@ -25,7 +25,7 @@ namespace Assembly_CSharp
 				{
 					// Stored files are collected so that queued downloads can be matched against
 					// what is already on disk.
-					this.existingFiles.AddRange(Directory.GetFiles(Config.GetLocalFolder(true) + Config.folder_quizzes, "*", SearchOption.AllDirectories).ToList<string>());
+					lock (this.existingFiles) this.existingFiles.AddRange(Directory.GetFiles(Config.GetLocalFolder(true) + Config.folder_quizzes, "*", SearchOption.AllDirectories).ToList<string>());
 				}
 				foreach (dynamic q in quizzes)
 				{
@@ -37,21 +37,21 @@ namespace Assembly_CSharp
 						string filePath_localZipQuiz = qZipPath + Path.DirectorySeparatorChar + "thumb.jpg";
 						if (q.links.thumbnail != null)
 						{
-							this.downloadQueue.Add(new M360Download(this, filePath_localZipQuiz, (string)q.links.thumbnail, (string)q.name, 0L));
+							lock (this.downloadQueue) this.downloadQueue.Add(new M360Download(this, filePath_localZipQuiz, (string)q.links.thumbnail, (string)q.name, 0L));
 						}
 						if (q.links.introBackground != null)
 						{
-							this.downloadQueue.Add(new M360Download(this, qZipPath + Path.DirectorySeparatorChar + "introBackground.jpg", (string)q.links.introBackground, (string)q.name, 0L));
+							lock (this.downloadQueue) this.downloadQueue.Add(new M360Download(this, qZipPath + Path.DirectorySeparatorChar + "introBackground.jpg", (string)q.links.introBackground, (string)q.name, 0L));
 						}
 						if (q.links.outroBackground != null)
 						{
-							this.downloadQueue.Add(new M360Download(this, qZipPath + Path.DirectorySeparatorChar + "outroBackground.jpg", (string)q.links.outroBackground, (string)q.name, 0L));
+							lock (this.downloadQueue) this.downloadQueue.Add(new M360Download(this, qZipPath + Path.DirectorySeparatorChar + "outroBackground.jpg", (string)q.links.outroBackground, (string)q.name, 0L));
 						}
 						foreach (dynamic qq in q.questions)
 						{
 							if (qq.links.background != null)
 							{
-								this.downloadQueue.Add(new M360Download(this,
+								lock (this.downloadQueue) this.downloadQueue.Add(new M360Download(this,
 									qZipPath + Path.DirectorySeparatorChar + "questionBackground_" + qq.id + "_.jpg",
 									(string)qq.links.background, (string)q.name));
 							}

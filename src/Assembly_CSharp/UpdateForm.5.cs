@@ -23,7 +23,7 @@ namespace Assembly_CSharp {
                 threadsRequestsDone++;
 
                 if ( Directory.Exists( Config.GetLocalFolder(true) + Config.folder_videos ) ) {
-                    existingFiles.AddRange( Directory.GetFiles( Config.GetLocalFolder(true) + Config.folder_videos, "*", SearchOption.AllDirectories ).ToList());
+                    lock (existingFiles) existingFiles.AddRange( Directory.GetFiles( Config.GetLocalFolder(true) + Config.folder_videos, "*", SearchOption.AllDirectories ).ToList());
                 }
                 
                 foreach( dynamic video in result )
@@ -38,21 +38,21 @@ namespace Assembly_CSharp {
                         jsonVideo.LoadJson(video);
 
                         //Thumbnail.
-                        downloadQueue.Add(new M360Download(this, thumbPath, (string)video.links.thumbnail, (string)(video.name), 0));
+                        lock (downloadQueue) downloadQueue.Add(new M360Download(this, thumbPath, (string)video.links.thumbnail, (string)(video.name), 0));
 
                         //Subtitles
                         if (video.links.subtitles != null) {
                             foreach (dynamic sub in video.links.subtitles)
                             {
                                 string subLocalName = videoBaseFolder + Path.DirectorySeparatorChar + "sub_" + sub.Name + ".srt";
-                                downloadQueue.Add(new M360Download(this, subLocalName, (string)sub.Value, (string)video.name, 0));
+                                lock (downloadQueue) downloadQueue.Add(new M360Download(this, subLocalName, (string)sub.Value, (string)video.name, 0));
                             }
                         }
 
                         //Video files.
                         if (video.files != null) {
                             foreach (dynamic file in video.files) {
-                                downloadQueue.Add(new M360Download(this, videoBaseFolder + Path.DirectorySeparatorChar + file.local_name, (string)file.url, ""));
+                                lock (downloadQueue) downloadQueue.Add(new M360Download(this, videoBaseFolder + Path.DirectorySeparatorChar + file.local_name, (string)file.url, ""));
                             }
                         }
 
@@ -120,11 +120,11 @@ namespace Assembly_CSharp {
                             foreach (string formatName in urlsByFormat.Keys)
                             {
                                 string formatFileName = formatName + ".mp4";
-                                downloadQueue.Add(new M360Download(this, videoBaseFolder + Path.DirectorySeparatorChar + formatFileName, urlsByFormat[formatName], "", 0));
+                                lock (downloadQueue) downloadQueue.Add(new M360Download(this, videoBaseFolder + Path.DirectorySeparatorChar + formatFileName, urlsByFormat[formatName], "", 0));
                             }
 
                         } else {
-                            downloadQueue.Add(new M360Download(this, videoPath, (string)video.links.video, (string)(video.name), (long)(video.fileSize)));
+                            lock (downloadQueue) downloadQueue.Add(new M360Download(this, videoPath, (string)video.links.video, (string)(video.name), (long)(video.fileSize)));
                         }
 
                         if( cancel || updateWorkerHandler.CancellationPending) {

@@ -441,6 +441,8 @@ namespace Assembly_CSharp
                 itemsTotal = 0;
                 threadsRequestsDone = 0;
                 existingFiles = new List<string>();
+                // The loading threads run at once and fill existingFiles and downloadQueue, each
+                // addition under the list's lock.
                 Thread threadPackages = new Thread(LoadPackages);
                 if (!Config.GetSkipContentUpdate())
                 {

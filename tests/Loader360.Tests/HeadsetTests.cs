@@ -59,6 +59,9 @@ namespace Loader360.Tests
             Stands.Run("adb", "disconnect " + Stands.Pico);
             Stands.WaitFor(() => Ui.Run(() => pico.Parent == null));
             Stands.WaitFor(() => Stands.Run("adb", "connect " + Stands.Pico).Contains("connected"));
+            pico = Jobs.Row(form, Stands.Pico);
+            Stands.WaitFor(() => Ui.Text(pico, "statusText") == "Erreur : casque inconnu");
+            Jobs.Answer("OK");
             Jobs.Close(form);
 
             // A closed window follows the headsets no more.

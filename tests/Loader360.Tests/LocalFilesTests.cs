@@ -49,7 +49,7 @@ namespace Loader360.Tests
 
             Ui.Run(() => Ui.Field<ToolStripMenuItem>(form, "parcourirLesFichiersLocauxToolStripMenuItem").PerformClick());
 
-            Stands.WaitFor(() => File.Exists(Path.Combine(bin, "opened")));
+            Stands.WaitFor(() => File.Exists(Path.Combine(bin, "opened")) && File.ReadAllText(Path.Combine(bin, "opened")) != "");
             Assert.Equal(Config.GetLocalFolder(true), File.ReadAllText(Path.Combine(bin, "opened")).Trim());
             Jobs.Close(form);
         }
