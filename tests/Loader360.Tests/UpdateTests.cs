@@ -83,7 +83,8 @@ namespace Loader360.Tests
             File.WriteAllText(Jobs.LocalFile("kept.jpg"), "kept");
             // A window is open while the loader downloads: its error box shows there.
             AboutForm window = Ui.Show(() => new AboutForm());
-            M360Download download = new M360Download(Ui.Run(() => new UpdateForm()), "/kept.jpg", "http://127.0.0.1:8361/files/gone.jpg", "gone", 10);
+            UpdateForm parent = Ui.Run(() => new UpdateForm());
+            M360Download download = new M360Download(parent, "/kept.jpg", "http://127.0.0.1:8361/files/gone.jpg", "gone", 10);
 
             download.Start();
             Jobs.Answer("OK");
@@ -91,6 +92,7 @@ namespace Loader360.Tests
             Stands.WaitFor(() => !download.busy);
             Assert.Equal("kept", File.ReadAllText(Jobs.LocalFile("kept.jpg")));
             Jobs.Close(window);
+            Ui.Run(() => parent.Dispose());
         }
     }
 }
