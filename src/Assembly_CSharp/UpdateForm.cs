@@ -390,9 +390,11 @@ namespace Assembly_CSharp
                 {
                     if (!Config.GetSkipAppUpdate() && loaderjson.Count > 0)
                     {
-                        DialogResult dialogResult = MessageBox.Show(
+                        // Asked on the window's thread, as Program.ShowError does: Mono's WinForms
+                        // hangs or crashes on a box made by this worker thread.
+                        DialogResult dialogResult = (DialogResult)Invoke((Func<DialogResult>)(() => MessageBox.Show(
                             "Une mise à jour du Loader est disponible.\nSouhaitez-vous la télécharger maintenant ?", "Mise à jour automatique", 
-                            MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                            MessageBoxButtons.YesNo, MessageBoxIcon.Question)));
                         if (dialogResult == DialogResult.Yes)
                         {
                             updating = true;
@@ -589,7 +591,7 @@ namespace Assembly_CSharp
                     if (disk_ok)
                     {
                         disk_ok = false;
-                        DialogResult dialogResult2 = MessageBox.Show("Ce programme a besoin de télécharger " + Program.human_size(totalBytes) + " dans\n" + Config.GetLocalFolder(true) + "\nVoulez-vous continuer ?", "Téléchargement de Horizon Pro", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                        DialogResult dialogResult2 = (DialogResult)Invoke((Func<DialogResult>)(() => MessageBox.Show("Ce programme a besoin de télécharger " + Program.human_size(totalBytes) + " dans\n" + Config.GetLocalFolder(true) + "\nVoulez-vous continuer ?", "Téléchargement de Horizon Pro", MessageBoxButtons.YesNo, MessageBoxIcon.Question)));
                         if (dialogResult2 == DialogResult.Yes)
                         {
                             continue;
