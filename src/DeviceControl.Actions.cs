@@ -22,13 +22,12 @@ namespace Assembly_CSharp
     {
         private MTDownloadableItem ReadExistingDescriptor(string filepath)
         {
-            using var _syncService = new SyncService(new AdbSocket(new IPEndPoint(IPAddress.Loopback, AdbClient.AdbServerPort)), m360Device.adbDevice);
+            using var syncService = new SyncService(new AdbSocket(new IPEndPoint(IPAddress.Loopback, AdbClient.AdbServerPort)), m360Device.adbDevice);
             {
                 try
                 {
                     var memStream = new MemoryStream();
-                    var reader = new StreamReader(memStream);
-                    _syncService.Pull(filepath, memStream);
+                    syncService.Pull(filepath, memStream);
                     memStream.Seek(0, SeekOrigin.Begin);
 
                     var formatter = new BinaryFormatter
@@ -37,7 +36,7 @@ namespace Assembly_CSharp
                     };
 
 #pragma warning disable SYSLIB0011
-                    return (MTDownloadableItem)formatter.UnsafeDeserialize(reader.BaseStream, null);
+                    return (MTDownloadableItem)formatter.UnsafeDeserialize(memStream, null);
 #pragma warning restore SYSLIB0011
                 }
                 catch (Exception e)
@@ -240,9 +239,9 @@ namespace Assembly_CSharp
         {
             if (this.order.client_number)
             {
-                var cn = new ClientNumber(this.m360Device);
-                cn.ShowDialog();
-                if (cn.cancel)
+                var clientNumber = new ClientNumber(this.m360Device);
+                clientNumber.ShowDialog();
+                if (clientNumber.cancel)
                 {
                     return;
                 }
@@ -307,7 +306,7 @@ namespace Assembly_CSharp
             SetButton("unkiosk", false);
             SetStatus("Activation du mode kiosque...");
             m360Device.isKioskMode = true;
-            m360Device.activeteKiosk();
+            m360Device.activateKiosk();
             installThread = new Thread(() =>
             {
                 UpdateDevice("", false);
@@ -329,7 +328,7 @@ namespace Assembly_CSharp
             SetButton("unkiosk", false);
             SetStatus("Désactivation du mode kiosque...");
             m360Device.isKioskMode = false;
-            m360Device.deactiveteKiosk();
+            m360Device.deactivateKiosk();
             installThread = new Thread(() =>
             {
                 UpdateDevice("", false);
@@ -342,13 +341,11 @@ namespace Assembly_CSharp
         {
             try
             {
-                using var _syncService = new SyncService(new AdbSocket(new IPEndPoint(IPAddress.Loopback, AdbClient.AdbServerPort)), device.adbDevice);
+                using var syncService = new SyncService(new AdbSocket(new IPEndPoint(IPAddress.Loopback, AdbClient.AdbServerPort)), device.adbDevice);
                 try
                 {
                     var memStream = new MemoryStream();
-                    var reader = new StreamReader(memStream);
-                    _syncService.Pull(Config.remote_folder + "/" + event_filename, memStream);
-                    memStream.Seek(0, SeekOrigin.Begin);
+                    syncService.Pull(Config.remote_folder + "/" + event_filename, memStream);
                     memStream.Seek(0, SeekOrigin.Begin);
                     var formatter = new BinaryFormatter
                     {
@@ -360,7 +357,7 @@ namespace Assembly_CSharp
                     try
                     {
 #pragma warning disable SYSLIB0011
-                        events = (List<MTEvent>)formatter.UnsafeDeserialize(reader.BaseStream, null);
+                        events = (List<MTEvent>)formatter.UnsafeDeserialize(memStream, null);
 #pragma warning restore SYSLIB0011
                     }
                     catch (SerializationException)
@@ -371,9 +368,9 @@ namespace Assembly_CSharp
                     var success = true;
                     foreach (var e in events)
                     {
-                        foreach (var foo in e.entries.Keys)
+                        foreach (var key in e.entries.Keys)
                         {
-                            Log("Got Event Key : " + foo + " = " + e.entries[foo]);
+                            Log("Got Event Key : " + key + " = " + e.entries[key]);
                         }
                         if (!Program.EventAsync(m360Device, e, event_url))
                         {

@@ -35,58 +35,56 @@ namespace Assembly_CSharp {
 				var quizzes = loaded_quizzes;
 				var videos = loaded_videos;
 
-				Dictionary<string, string> h = new Dictionary<string, string>();
+				Dictionary<string, string> lastUpdates = new Dictionary<string, string>();
 
 				if(groups != null && groups.groups != null)
 					foreach(var group in groups.groups) {
-						h.Add("g" + group.id, group.lastUpdated.ToString());
+						lastUpdates.Add("g" + group.id, group.lastUpdated.ToString());
 					}
 
 				if(quizzes != null && quizzes.quizzes != null)
 					foreach(var quiz in quizzes.quizzes) {
-						h.Add("q" + quiz.id, quiz.lastUpdated.ToString());
+						lastUpdates.Add("q" + quiz.id, quiz.lastUpdated.ToString());
 					}
 
 				if(videos != null && videos.videos != null)
 					foreach(var video in videos.videos) {
-						h.Add("v" + video.id, video.lastUpdated.ToString());
+						lastUpdates.Add("v" + video.id, video.lastUpdated.ToString());
 					}
 
-				h = (from x in h
+				lastUpdates = (from x in lastUpdates
 					 orderby x.Key ascending
 					 select x).ToDictionary(x => x.Key, x => x.Value);
 
 				SHA1 sha = new SHA1Managed();
-				var bytes = sha.ComputeHash(Encoding.UTF8.GetBytes(h.Values.Aggregate(new StringBuilder(), (a, b) => a.Append(b)).ToString()));
-				var sb = String.Concat(bytes.Select(b => b.ToString("x2")));
-				Log("Calculated hash : " + sb);
-				m360Device.contentHash = sb;
+				var bytes = sha.ComputeHash(Encoding.UTF8.GetBytes(lastUpdates.Values.Aggregate(new StringBuilder(), (a, b) => a.Append(b)).ToString()));
+				var hash = String.Concat(bytes.Select(b => b.ToString("x2")));
+				Log("Calculated hash : " + hash);
+				m360Device.contentHash = hash;
 				// Only a hash read from the headset that matches sets it back to true.
 				m360Device.upToDate = false;
 
 				try {
-					using(var client = new SyncService(new AdbSocket(new IPEndPoint(IPAddress.Loopback, 5037)), m360Device.adbDevice)) {
-						var m = new MemoryStream();
-						var t = new StreamReader(m);
+					using(var client = new SyncService(new AdbSocket(new IPEndPoint(IPAddress.Loopback, AdbClient.AdbServerPort)), m360Device.adbDevice)) {
+						var stream = new MemoryStream();
 						try {
-							client.Pull(Config.remote_folder + "/" + Config.device_content_hash_file, m, null, CancellationToken.None);
+							client.Pull(Config.remote_folder + "/" + Config.device_content_hash_file, stream, null, CancellationToken.None);
 						} catch(AdbException) {
 							return;
 						}
 
-						m.Seek(0, SeekOrigin.Begin);
-						m.Seek(0, SeekOrigin.Begin);
+						stream.Seek(0, SeekOrigin.Begin);
 						BinaryFormatter formatter = new BinaryFormatter {
 							Binder = new MyBinder()
 						};
-						MTContentHash mTContentHash;
+						MTContentHash storedHash;
 						try {
-							mTContentHash = (MTContentHash)formatter.UnsafeDeserialize(t.BaseStream, null);
+							storedHash = (MTContentHash)formatter.UnsafeDeserialize(stream, null);
 						} catch(SerializationException ex) {
 							throw new SerializationException(ex.ToString() + "\n" + ex.Source);
 						}
-						Log("Read hash : " + mTContentHash.hash);
-						if(sb == mTContentHash.hash) {
+						Log("Read hash : " + storedHash.hash);
+						if(hash == storedHash.hash) {
 							m360Device.upToDate = true;
 						}
 					}

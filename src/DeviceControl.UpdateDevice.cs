@@ -88,9 +88,9 @@ namespace Assembly_CSharp {
                     if (mode == "order") {
                         m360Device.isKioskMode = order.kiosk_mode;
                         if (order.kiosk_mode == true) {
-                            m360Device.activeteKiosk();
+                            m360Device.activateKiosk();
                         } else {
-                            m360Device.deactiveteKiosk();
+                            m360Device.deactivateKiosk();
                         }
                     }
 
@@ -225,9 +225,9 @@ namespace Assembly_CSharp {
                                     // then skipped below, so it cannot overwrite that choice.
                                     if (group.id == 0) {
                                         if (group.links.background != "" && group.links.background != null) {
-                                            Task<Stream> task_ = Program.FileStreamAsync((string)group.links.background);
-                                            task_.Wait();
-                                            copies.Add(new M360DevicePush(task_.Result, group_destination_folder + "background.jpg", "", false, false));
+                                            Task<Stream> backgroundTask = Program.FileStreamAsync((string)group.links.background);
+                                            backgroundTask.Wait();
+                                            copies.Add(new M360DevicePush(backgroundTask.Result, group_destination_folder + "background.jpg", "", false, false));
                                         } else {
                                             m360Device.adbClient.ExecuteShellCommand(m360Device.adbDevice, "rm " + ShellQuote(group_destination_folder + "background.jpg"), null);
                                         }
@@ -482,7 +482,7 @@ namespace Assembly_CSharp {
 
                         // In public-folder mode the app needs broad storage access to read files
                         // from Documents.
-                        string command = "appops set --uid com.norlerio.metiers360 MANAGE_EXTERNAL_STORAGE allow";
+                        string command = "appops set --uid " + Config.package_name + " MANAGE_EXTERNAL_STORAGE allow";
                         m360Device.adbClient.ExecuteShellCommand(m360Device.adbDevice, command, null);
                     }
 
@@ -532,7 +532,7 @@ namespace Assembly_CSharp {
 
                             string currentDir = Path.GetDirectoryName(push.file_destination);
                             List<String> createDirs = new List<string>();
-                            if (currentDir.Contains("com.norlerio.metiers360")) {
+                            if (currentDir.Contains(Config.package_name)) {
                                 do {
                                     if (!created.Contains(currentDir)) {
                                         createDirs.Add(currentDir);
@@ -596,7 +596,7 @@ namespace Assembly_CSharp {
                     SetStatus("Finalisation...");
 
                     m360Device.adbClient.ExecuteShellCommand(m360Device.adbDevice, "chmod 777 " + Config.remote_folder + " * -R", null);
-                    Log("Righets set.");
+                    Log("Rights set.");
 
                     using (SyncService syncService = new SyncService(new SharpAdbClient.AdbSocket(new IPEndPoint(IPAddress.Loopback, AdbClient.AdbServerPort)), m360Device.adbDevice)) {
                         SetStatus("Vérification...");
@@ -623,19 +623,19 @@ namespace Assembly_CSharp {
                     }
                 }
 
-                Thread.Sleep((int)1000);
+                Thread.Sleep(1000);
 
                 try {
                     // On this device type the system shell is re-enabled at the start and disabled
                     // again here. The app is then made the home activity.
                     if (m360Device.type == "Pacific") {
-                        ConsoleOutputReceiver consoleOutputReceiver1 = new ConsoleOutputReceiver();
-                        m360Device.adbClient.ExecuteShellCommand(m360Device.adbDevice, "pm disable com.oculus.vrshell", consoleOutputReceiver1);
-                        Log("PM Disable vrshell : " + consoleOutputReceiver1.ToString());
+                        ConsoleOutputReceiver disableOutput = new ConsoleOutputReceiver();
+                        m360Device.adbClient.ExecuteShellCommand(m360Device.adbDevice, "pm disable com.oculus.vrshell", disableOutput);
+                        Log("PM Disable vrshell : " + disableOutput.ToString());
 
-                        ConsoleOutputReceiver consoleOutputReceiver2 = new ConsoleOutputReceiver();
-                        m360Device.adbClient.ExecuteShellCommand(m360Device.adbDevice, "cmd package set-home-activity com.norlerio.metiers360/com.unity3d.player.UnityPlayerActivity", consoleOutputReceiver2);
-                        Log("PM Set Home : " + consoleOutputReceiver2.ToString());
+                        ConsoleOutputReceiver homeOutput = new ConsoleOutputReceiver();
+                        m360Device.adbClient.ExecuteShellCommand(m360Device.adbDevice, "cmd package set-home-activity " + Config.package_name + "/com.unity3d.player.UnityPlayerActivity", homeOutput);
+                        Log("PM Set Home : " + homeOutput.ToString());
                     }
                 } catch (Exception e) {
                     Log("Something went wrong!");
@@ -663,7 +663,7 @@ namespace Assembly_CSharp {
                 // Blocks until the device reload finishes, so the caller returns with fresh device
                 // state.
                 while (loadThread.IsAlive) {
-                    Thread.Sleep((int)50);
+                    Thread.Sleep(50);
                 }
             } catch (AdbException e) {
                 Log("something went wrong.");

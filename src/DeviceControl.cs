@@ -163,12 +163,11 @@ namespace Assembly_CSharp
 					{
 						return;
 					}
-					decimal num;
 					// A version that parses as an invariant-culture decimal, such as "1.5", is
 					// taken to mean the app is installed, so column 11 is shown and column 10
 					// hidden. Anything else, including null or empty, shows column 10. Return mode
 					// leaves the columns unchanged.
-					if (decimal.TryParse(version, NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out num))
+					if (decimal.TryParse(version, NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out _))
 					{
 						this.SetColumn(10, false);
 						this.SetColumn(11, true);
@@ -241,13 +240,13 @@ namespace Assembly_CSharp
 			{
 				this.Invoke((MethodInvoker)delegate
 				{
-					int num = Math.Max(Math.Min(storage, 100), 0);
+					int percent = Math.Max(Math.Min(storage, 100), 0);
 					// The value is clamped to 0..100 first. Raising Minimum to the target, then
 					// setting Value, then dropping Minimum back to 0 keeps Value inside
 					// Minimum..Maximum at every step and leaves the bar at the target. Keep this
 					// order when editing.
-					this.storageBar.Minimum = num;
-					this.storageBar.Value = num;
+					this.storageBar.Minimum = percent;
+					this.storageBar.Value = percent;
 					this.storageBar.Minimum = 0;
 				});
 			}
@@ -259,12 +258,11 @@ namespace Assembly_CSharp
 			{
 				this.Invoke((MethodInvoker)delegate
 				{
-					string text = button;
-					if (text == null)
+					if (button == null)
 					{
 						return;
 					}
-					switch (text)
+					switch (button)
 					{
 					// Enabling link or unlink in order mode also swaps columns 8 and 9. Disabling
 					// a button leaves the columns as they are, so the column layout follows the
@@ -351,8 +349,8 @@ namespace Assembly_CSharp
 					// Used fraction of storage, e.g. capacity 64 GB with 16 GB left gives 1 - 0.25
 					// = 0.75, shown as 75. The guard above skips a zero or unknown capacity, which
 					// would otherwise divide by zero.
-					double num = 1.0 - (double)storage_left / (double)storage_capacity;
-					this.SetStorage((int)(num * 100.0));
+					double used = 1.0 - (double)storage_left / storage_capacity;
+					this.SetStorage((int)(used * 100.0));
 				}
 				this.Log("Loading storage data done.");
 				return;

@@ -118,8 +118,8 @@ namespace Assembly_CSharp
 
         public bool has_app() => app_version != "";
 
-        public void activeteKiosk() => Shell("settings put global kiosk_mode 1");
+        public void activateKiosk() => Shell("settings put global kiosk_mode 1");
 
-        public void deactiveteKiosk() => Shell("settings put global kiosk_mode 0");
+        public void deactivateKiosk() => Shell("settings put global kiosk_mode 0");
     }
 }
