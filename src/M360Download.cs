@@ -17,7 +17,7 @@ namespace Assembly_CSharp
 		public string display_name;
 		public long filesize;
 		public long downloaded;
-		public WebClient webc;
+		public WebClient webClient;
 
 		public bool ready;
 		public bool busy;
@@ -88,12 +88,12 @@ namespace Assembly_CSharp
 						Program.Log("Creating Directory "+dir);
 					}
 					
-					webc = new WebClient();
-					webc.DownloadFileCompleted += this.Completed;
-					webc.DownloadProgressChanged += this.ProgressChanged;
+					webClient = new WebClient();
+					webClient.DownloadFileCompleted += this.Completed;
+					webClient.DownloadProgressChanged += this.ProgressChanged;
 					// Downloads to a ".part" file so a partial transfer never sits under the final
 					// name.
-					webc.DownloadFileAsync(
+					webClient.DownloadFileAsync(
 						new Uri(remote_filename), 
 						get_local_filename()+".part"
 					);
@@ -150,15 +150,15 @@ namespace Assembly_CSharp
 		{
 			// Estimates bytes from the percentage, e.g. filesize 2000 at 35% gives 700; stays 0
 			// while filesize is unknown.
-			downloaded = ((long)(((float)filesize)*((float)e.ProgressPercentage)/100.0f));
+			downloaded = (long)((float)filesize * e.ProgressPercentage / 100.0f);
 			parent.UpdateDownload();
 		}
 		
 		public void Cancel()
 		{
-			if(webc != null && webc.IsBusy)
+			if(webClient != null && webClient.IsBusy)
 			{
-				webc.CancelAsync();
+				webClient.CancelAsync();
 			}
 		}
 	}

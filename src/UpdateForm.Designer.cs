@@ -40,30 +40,30 @@ namespace Assembly_CSharp
 
         private void InitializeComponent()
         {
-            this.label1 = new System.Windows.Forms.Label();
-            this.label2 = new System.Windows.Forms.Label();
-            this.label3 = new System.Windows.Forms.Label();
+            this.titleLabel = new System.Windows.Forms.Label();
+            this.statusLabel = new System.Windows.Forms.Label();
+            this.sizeLabel = new System.Windows.Forms.Label();
             this.progressBar1 = new System.Windows.Forms.ProgressBar();
             this.cancelButton = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
-            // label1
+            // titleLabel
             // 
-            this.label1.AutoSize = true;
-            this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold);
-            this.label1.Location = new System.Drawing.Point(12, 12);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(210, 16);
-            this.label1.TabIndex = 0;
-            this.label1.Text = "Recherche de mises à jour...";
+            this.titleLabel.AutoSize = true;
+            this.titleLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold);
+            this.titleLabel.Location = new System.Drawing.Point(12, 12);
+            this.titleLabel.Name = "titleLabel";
+            this.titleLabel.Size = new System.Drawing.Size(210, 16);
+            this.titleLabel.TabIndex = 0;
+            this.titleLabel.Text = "Recherche de mises à jour...";
             // 
-            // label2
+            // statusLabel
             // 
-            this.label2.AutoEllipsis = true;
-            this.label2.Location = new System.Drawing.Point(12, 38);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(396, 16);
-            this.label2.TabIndex = 1;
+            this.statusLabel.AutoEllipsis = true;
+            this.statusLabel.Location = new System.Drawing.Point(12, 38);
+            this.statusLabel.Name = "statusLabel";
+            this.statusLabel.Size = new System.Drawing.Size(396, 16);
+            this.statusLabel.TabIndex = 1;
             // 
             // progressBar1
             // 
@@ -72,13 +72,13 @@ namespace Assembly_CSharp
             this.progressBar1.Size = new System.Drawing.Size(396, 23);
             this.progressBar1.TabIndex = 2;
             // 
-            // label3
+            // sizeLabel
             // 
-            this.label3.Location = new System.Drawing.Point(12, 89);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(396, 16);
-            this.label3.TabIndex = 3;
-            this.label3.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+            this.sizeLabel.Location = new System.Drawing.Point(12, 89);
+            this.sizeLabel.Name = "sizeLabel";
+            this.sizeLabel.Size = new System.Drawing.Size(396, 16);
+            this.sizeLabel.TabIndex = 3;
+            this.sizeLabel.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             // 
             // cancelButton
             // 
@@ -96,10 +96,10 @@ namespace Assembly_CSharp
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(420, 149);
             this.Controls.Add(this.cancelButton);
-            this.Controls.Add(this.label3);
+            this.Controls.Add(this.sizeLabel);
             this.Controls.Add(this.progressBar1);
-            this.Controls.Add(this.label2);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.statusLabel);
+            this.Controls.Add(this.titleLabel);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
             this.Name = "UpdateForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;

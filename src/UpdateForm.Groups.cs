@@ -18,10 +18,10 @@ namespace Assembly_CSharp
 		{
 			Log("Searching groups");
 
-			dynamic dynGroups = Program.GetGroups();
-			if (dynGroups != null)
+			dynamic groups = Program.GetGroups();
+			if (groups != null)
 			{
-				itemsTotal += dynGroups.Count;
+				itemsTotal += groups.Count;
 				threadsRequestsDone++;
 
 				if (Directory.Exists(Config.GetLocalFolder(true) + Config.folder_groups))
@@ -30,7 +30,7 @@ namespace Assembly_CSharp
 					lock (existingFiles) existingFiles.AddRange(Directory.GetFiles(Config.GetLocalFolder(true) + Config.folder_groups, "*", SearchOption.AllDirectories).ToList());
 				}
 
-				foreach (dynamic group in dynGroups)
+				foreach (dynamic group in groups)
 				{
 					if ((int)group.id >= 0)
 					{

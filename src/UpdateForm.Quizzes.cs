@@ -19,7 +19,7 @@ namespace Assembly_CSharp
 			if (quizzes != null)
 			{
 				// The total grows by one per quiz, not per queued download.
-				this.itemsTotal = (int)(this.itemsTotal + quizzes.Count);
+				this.itemsTotal += quizzes.Count;
 				this.threadsRequestsDone++;
 				if (Directory.Exists(Config.GetLocalFolder(true) + Config.folder_quizzes))
 				{
@@ -27,33 +27,33 @@ namespace Assembly_CSharp
 					// what is already on disk.
 					lock (this.existingFiles) this.existingFiles.AddRange(Directory.GetFiles(Config.GetLocalFolder(true) + Config.folder_quizzes, "*", SearchOption.AllDirectories).ToList<string>());
 				}
-				foreach (dynamic q in quizzes)
+				foreach (dynamic quiz in quizzes)
 				{
-                    if ((int)q.id > 0)
+                    if ((int)quiz.id > 0)
                     {
 						// Paths are relative and start with a separator, so they can be appended
 						// to the local root folder.
-						string qZipPath = Path.DirectorySeparatorChar + Config.folder_quizzes + Path.DirectorySeparatorChar + q.id;
-						string filePath_localZipQuiz = qZipPath + Path.DirectorySeparatorChar + "thumb.jpg";
-						if (q.links.thumbnail != null)
+						string quizFolder = Path.DirectorySeparatorChar + Config.folder_quizzes + Path.DirectorySeparatorChar + quiz.id;
+						string thumbPath = quizFolder + Path.DirectorySeparatorChar + "thumb.jpg";
+						if (quiz.links.thumbnail != null)
 						{
-							lock (this.downloadQueue) this.downloadQueue.Add(new M360Download(this, filePath_localZipQuiz, (string)q.links.thumbnail, (string)q.name, 0L));
+							lock (this.downloadQueue) this.downloadQueue.Add(new M360Download(this, thumbPath, (string)quiz.links.thumbnail, (string)quiz.name, 0L));
 						}
-						if (q.links.introBackground != null)
+						if (quiz.links.introBackground != null)
 						{
-							lock (this.downloadQueue) this.downloadQueue.Add(new M360Download(this, qZipPath + Path.DirectorySeparatorChar + "introBackground.jpg", (string)q.links.introBackground, (string)q.name, 0L));
+							lock (this.downloadQueue) this.downloadQueue.Add(new M360Download(this, quizFolder + Path.DirectorySeparatorChar + "introBackground.jpg", (string)quiz.links.introBackground, (string)quiz.name, 0L));
 						}
-						if (q.links.outroBackground != null)
+						if (quiz.links.outroBackground != null)
 						{
-							lock (this.downloadQueue) this.downloadQueue.Add(new M360Download(this, qZipPath + Path.DirectorySeparatorChar + "outroBackground.jpg", (string)q.links.outroBackground, (string)q.name, 0L));
+							lock (this.downloadQueue) this.downloadQueue.Add(new M360Download(this, quizFolder + Path.DirectorySeparatorChar + "outroBackground.jpg", (string)quiz.links.outroBackground, (string)quiz.name, 0L));
 						}
-						foreach (dynamic qq in q.questions)
+						foreach (dynamic question in quiz.questions)
 						{
-							if (qq.links.background != null)
+							if (question.links.background != null)
 							{
 								lock (this.downloadQueue) this.downloadQueue.Add(new M360Download(this,
-									qZipPath + Path.DirectorySeparatorChar + "questionBackground_" + qq.id + "_.jpg",
-									(string)qq.links.background, (string)q.name));
+									quizFolder + Path.DirectorySeparatorChar + "questionBackground_" + question.id + "_.jpg",
+									(string)question.links.background, (string)quiz.name));
 							}
 						}
 						// Cancellation is checked only after a quiz's downloads are queued, and

@@ -15,18 +15,18 @@ namespace Assembly_CSharp {
         {
 			Log("Searching videos");
 
-			dynamic result = Program.GetVideos();
+			dynamic videos = Program.GetVideos();
 
-            if( result != null )
+            if( videos != null )
 			{
-                itemsTotal += (int)( result.Count );
+                itemsTotal += videos.Count;
                 threadsRequestsDone++;
 
                 if ( Directory.Exists( Config.GetLocalFolder(true) + Config.folder_videos ) ) {
                     lock (existingFiles) existingFiles.AddRange( Directory.GetFiles( Config.GetLocalFolder(true) + Config.folder_videos, "*", SearchOption.AllDirectories ).ToList());
                 }
                 
-                foreach( dynamic video in result )
+                foreach( dynamic video in videos )
                 {
                     if ( (int)video.id > 0 )
                     {
@@ -38,7 +38,7 @@ namespace Assembly_CSharp {
                         jsonVideo.LoadJson(video);
 
                         //Thumbnail.
-                        lock (downloadQueue) downloadQueue.Add(new M360Download(this, thumbPath, (string)video.links.thumbnail, (string)(video.name), 0));
+                        lock (downloadQueue) downloadQueue.Add(new M360Download(this, thumbPath, (string)video.links.thumbnail, (string)video.name, 0));
 
                         //Subtitles
                         if (video.links.subtitles != null) {
@@ -124,7 +124,7 @@ namespace Assembly_CSharp {
                             }
 
                         } else {
-                            lock (downloadQueue) downloadQueue.Add(new M360Download(this, videoPath, (string)video.links.video, (string)(video.name), (long)(video.fileSize)));
+                            lock (downloadQueue) downloadQueue.Add(new M360Download(this, videoPath, (string)video.links.video, (string)video.name, (long)video.fileSize));
                         }
 
                         if( cancel || updateWorkerHandler.CancellationPending) {

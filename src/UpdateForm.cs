@@ -50,11 +50,11 @@ namespace Assembly_CSharp
 
         private ProgressBar progressBar1;
 
-        private Label label1;
+        private Label titleLabel;
 
-        private Label label2;
+        private Label statusLabel;
 
-        private Label label3;
+        private Label sizeLabel;
 
         private Button cancelButton;
 
@@ -117,15 +117,15 @@ namespace Assembly_CSharp
                     download.Cancel();
                 }
             }
-            int progress = (int)((float)(100 * bytes_done) / (float)totalBytes);
+            int progress = (int)((float)(100 * bytes_done) / totalBytes);
             try
             {
                 SetProgress(progress);
                 if (IsHandleCreated)
                 {
-                    label3.Invoke((MethodInvoker)delegate
+                    sizeLabel.Invoke((MethodInvoker)delegate
                     {
-                        label3.Text = Program.human_size(bytes_done) + " / " + Program.human_size(totalBytes);
+                        sizeLabel.Text = Program.human_size(bytes_done) + " / " + Program.human_size(totalBytes);
                     });
                 }
             }
@@ -167,7 +167,7 @@ namespace Assembly_CSharp
             {
                 Invoke((MethodInvoker)delegate
                 {
-                    label2.Text = status;
+                    statusLabel.Text = status;
                 });
             }
         }
@@ -250,15 +250,15 @@ namespace Assembly_CSharp
                             File.Move(jpg, jpg.Replace(".jpg", ".png"));
                             source = jpg.Replace(".jpg", ".png");
                         }
-                        Process convmd = new Process();
-                        convmd.StartInfo.FileName = astcenc;
-                        convmd.StartInfo.Arguments = "-cl \"" + source + "\" \"" + target + "\" 6x6 -thorough -yflip";
-                        convmd.StartInfo.CreateNoWindow = true;
-                        convmd.StartInfo.UseShellExecute = false;
-                        convmd.StartInfo.RedirectStandardOutput = true;
-                        convmd.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-                        convmd.Start();
-                        convmd.WaitForExit();
+                        Process astcencProcess = new Process();
+                        astcencProcess.StartInfo.FileName = astcenc;
+                        astcencProcess.StartInfo.Arguments = "-cl \"" + source + "\" \"" + target + "\" 6x6 -thorough -yflip";
+                        astcencProcess.StartInfo.CreateNoWindow = true;
+                        astcencProcess.StartInfo.UseShellExecute = false;
+                        astcencProcess.StartInfo.RedirectStandardOutput = true;
+                        astcencProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                        astcencProcess.Start();
+                        astcencProcess.WaitForExit();
                         if (source.EndsWith(".png"))
                         {
                             File.Move(source, jpg);
@@ -267,12 +267,12 @@ namespace Assembly_CSharp
                         {
                             return;
                         }
-                        SetProgress((int)(100f * (float)++i / (float)pictures.Count));
+                        SetProgress((int)(100f * ++i / pictures.Count));
                         if (IsHandleCreated)
                         {
-                            label3.Invoke((MethodInvoker)delegate
+                            sizeLabel.Invoke((MethodInvoker)delegate
                             {
-                                label3.Text = i + " / " + pictures.Count;
+                                sizeLabel.Text = i + " / " + pictures.Count;
                             });
                         }
                     }
@@ -318,19 +318,19 @@ namespace Assembly_CSharp
                 }
                 if (File.Exists(updater))
                 {
-                    Process convmd = new Process();
-                    convmd.StartInfo.FileName = updater;
+                    Process updaterProcess = new Process();
+                    updaterProcess.StartInfo.FileName = updater;
                     try
                     {
-                        convmd.Start();
+                        updaterProcess.Start();
                     }
                     catch (Win32Exception)
                     {
                         if (Environment.OSVersion.Version.Major >= 6)
                         {
-                            convmd.StartInfo.Verb = "runas";
+                            updaterProcess.StartInfo.Verb = "runas";
                         }
-                        convmd.Start();
+                        updaterProcess.Start();
                     }
                 }
                 else
@@ -401,14 +401,14 @@ namespace Assembly_CSharp
                             string updateZip = Application.StartupPath + "\\update.zip";
                             if (!Program.hasWriteAccessToFolder(Application.StartupPath))
                             {
-                                Process convmd = new Process();
-                                convmd.StartInfo.FileName = "Loader360.exe";
-                                convmd.StartInfo.Arguments = "-f";
+                                Process loaderProcess = new Process();
+                                loaderProcess.StartInfo.FileName = "Loader360.exe";
+                                loaderProcess.StartInfo.Arguments = "-f";
                                 if (Environment.OSVersion.Version.Major >= 6)
                                 {
-                                    convmd.StartInfo.Verb = "runas";
+                                    loaderProcess.StartInfo.Verb = "runas";
                                 }
-                                convmd.Start();
+                                loaderProcess.Start();
                                 cancel = true;
                                 Invoke((MethodInvoker)delegate
                                 {
@@ -423,12 +423,12 @@ namespace Assembly_CSharp
                                 {
                                     File.Delete(updateZip);
                                 }
-                                M360Download url = new M360Download(this, updateZip, Config.loader_url_base + (string)loaderjson.First, (string)loaderjson.First, 0L);
-                                downloadQueue.Add(url);
-                                while (!url.HasFileSize())
+                                M360Download download = new M360Download(this, updateZip, Config.loader_url_base + (string)loaderjson.First, (string)loaderjson.First, 0L);
+                                downloadQueue.Add(download);
+                                while (!download.HasFileSize())
                                 {
                                     Thread.Sleep(50);
-                                    Log("Download not ready (" + url.remote_filename + "), waiting...");
+                                    Log("Download not ready (" + download.remote_filename + "), waiting...");
                                 }
                                 totalBytes = downloadQueue[0].filesize;
                             }
@@ -472,7 +472,7 @@ namespace Assembly_CSharp
                     }
                     if (threadsRequestsDone == loadingThreads.Count)
                     {
-                        float progress = 100f * (float)itemsDone / (float)itemsTotal;
+                        float progress = 100f * itemsDone / itemsTotal;
                         SetProgress((int)progress);
                     }
                     Thread.Sleep(100);
@@ -500,10 +500,10 @@ namespace Assembly_CSharp
                     try
                     {
                         Log("There is " + existingFiles.Count + " existing files.");
-                        foreach (M360Download url in prev_downloadQueue)
+                        foreach (M360Download download in prev_downloadQueue)
                         {
-                            string filename = url.get_local_filename();
-                            if (url != null && existingFiles.Contains(filename))
+                            string filename = download.get_local_filename();
+                            if (download != null && existingFiles.Contains(filename))
                             {
                                 Log("[EXISTING]" + filename);
                                 existingFiles.Remove(filename);
@@ -521,31 +521,31 @@ namespace Assembly_CSharp
                                 File.Delete(filename);
                             }
                         }
-                        foreach (M360Download url in prev_downloadQueue)
+                        foreach (M360Download download in prev_downloadQueue)
                         {
-                            while (!url.HasFileSize())
+                            while (!download.HasFileSize())
                             {
                                 Thread.Sleep(50);
                                 Log("Download not ready, waiting...");
                             }
-                            string filename = url.get_local_filename();
-                            if (url.filesize > 0 && (!File.Exists(filename) || new FileInfo(filename).Length != url.filesize))
+                            string filename = download.get_local_filename();
+                            if (download.filesize > 0 && (!File.Exists(filename) || new FileInfo(filename).Length != download.filesize))
                             {
                                 bool available = false;
                                 foreach (M360Download item in downloadQueue)
                                 {
-                                    if (item.local_filename == url.local_filename)
+                                    if (item.local_filename == download.local_filename)
                                     {
                                         available = true;
                                     }
                                 }
                                 if (!available)
                                 {
-                                    downloadQueue.Add(url);
-                                    totalBytes += url.filesize;
-                                    if (File.Exists(url.local_filename + ".astc"))
+                                    downloadQueue.Add(download);
+                                    totalBytes += download.filesize;
+                                    if (File.Exists(download.local_filename + ".astc"))
                                     {
-                                        File.Delete(url.local_filename + ".astc");
+                                        File.Delete(download.local_filename + ".astc");
                                     }
                                 }
                             }
@@ -591,8 +591,8 @@ namespace Assembly_CSharp
                     if (disk_ok)
                     {
                         disk_ok = false;
-                        DialogResult dialogResult2 = (DialogResult)Invoke((Func<DialogResult>)(() => MessageBox.Show("Ce programme a besoin de télécharger " + Program.human_size(totalBytes) + " dans\n" + Config.GetLocalFolder(true) + "\nVoulez-vous continuer ?", "Téléchargement de Horizon Pro", MessageBoxButtons.YesNo, MessageBoxIcon.Question)));
-                        if (dialogResult2 == DialogResult.Yes)
+                        DialogResult dialogResult = (DialogResult)Invoke((Func<DialogResult>)(() => MessageBox.Show("Ce programme a besoin de télécharger " + Program.human_size(totalBytes) + " dans\n" + Config.GetLocalFolder(true) + "\nVoulez-vous continuer ?", "Téléchargement de Horizon Pro", MessageBoxButtons.YesNo, MessageBoxIcon.Question)));
+                        if (dialogResult == DialogResult.Yes)
                         {
                             continue;
                         }
@@ -644,12 +644,12 @@ namespace Assembly_CSharp
                     ready_to_start = true;
                 }
             } while (!ready_to_start);
-            string apk = Config.GetADBPath();
-            if (!File.Exists(apk) || Path.GetFileName(apk).ToLower() != "adb.exe")
+            string adb = Config.GetADBPath();
+            if (!File.Exists(adb) || Path.GetFileName(adb).ToLower() != "adb.exe")
             {
-                label2.Invoke((MethodInvoker)delegate
+                statusLabel.Invoke((MethodInvoker)delegate
                 {
-                    label2.Text = "Téléchargement de ADB";
+                    statusLabel.Text = "Téléchargement de ADB";
                 });
                 Task<string> response = Program.sendPostRequestAsync(Config.api_ninox, new Dictionary<string, string>
                 {
@@ -659,9 +659,9 @@ namespace Assembly_CSharp
                 dynamic data = JsonConvert.DeserializeObject(response.Result);
                 Task<Stream> stream = Program.FileStreamAsync((string)data.data);
                 stream.Wait();
-                label2.Invoke((MethodInvoker)delegate
+                statusLabel.Invoke((MethodInvoker)delegate
                 {
-                    label2.Text = "Installation de ADB";
+                    statusLabel.Text = "Installation de ADB";
                 });
                 try
                 {
@@ -680,7 +680,7 @@ namespace Assembly_CSharp
                             if (destination.EndsWith("adb.exe"))
                             {
                                 Config.SetADBPath(destination, false);
-                                apk = destination;
+                                adb = destination;
                             }
                             if (!Directory.Exists(destinationdir))
                             {
@@ -699,13 +699,13 @@ namespace Assembly_CSharp
                     Program.ShowError("Une erreur est survenue lors de l'installation d'ADB.");
                 }
             }
-            if (!File.Exists(apk) || Path.GetFileName(apk).ToLower() != "adb.exe")
+            if (!File.Exists(adb) || Path.GetFileName(adb).ToLower() != "adb.exe")
             {
                 Invoke((MethodInvoker)delegate
                 {
                     Program.ShowError("Impossible de trouver adb.exe");
-                    ADBPathForm aDBPathForm = new ADBPathForm();
-                    aDBPathForm.ShowDialog(this);
+                    ADBPathForm adbPathForm = new ADBPathForm();
+                    adbPathForm.ShowDialog(this);
                 });
             }
             Log("ADB found");
@@ -714,8 +714,8 @@ namespace Assembly_CSharp
                 SetProgress(0);
                 Invoke((MethodInvoker)delegate
                 {
-                    label1.Text = "Téléchargement...";
-                    label2.Text = "";
+                    titleLabel.Text = "Téléchargement...";
+                    statusLabel.Text = "";
                 });
             }
             CheckDownloads();
