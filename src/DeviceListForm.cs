@@ -114,7 +114,7 @@ namespace Assembly_CSharp
 
         private void Log(string message)
         {
-            Program.Log(message, "DeficeListForm", null);
+            Program.Log(message, "DeviceListForm", null);
         }
 
         public void Init()
@@ -400,7 +400,6 @@ namespace Assembly_CSharp
         private void StartMonitor()
         {
             Log("Starting monitor...");
-            AdbClient client = new AdbClient();
             // Connect and disconnect handlers run on the monitor's thread, which is why each one
             // marshals to the UI through Invoke.
             monitor = new DeviceMonitor(Program.getAdbSocket(), null);

@@ -29,7 +29,7 @@ namespace Assembly_CSharp
         {
             this.file_source = file_source;
             this.file_destination = file_destination;
-            this.display_name = Program.hread(display_name);
+            this.display_name = Program.html_decode(display_name);
             // Reads the length at construction, so the source file must already exist here or
             // FileInfo.Length throws.
             this.filesize = new FileInfo(file_source).Length;
@@ -49,7 +49,7 @@ namespace Assembly_CSharp
             // bytes.
             this.data_stream.Seek(0L, SeekOrigin.Begin);
             this.file_destination = file_destination;
-            this.display_name = Program.hread(display_name);
+            this.display_name = Program.html_decode(display_name);
             this.filesize = this.data_stream.Length;
             this.force_copy = force_copy;
             this.ignore_verification = ignore_verification;
@@ -62,7 +62,7 @@ namespace Assembly_CSharp
             // stay open until the push runs.
             this.data_stream.Seek(0L, SeekOrigin.Begin);
             this.file_destination = file_destination;
-            this.display_name = Program.hread(display_name);
+            this.display_name = Program.html_decode(display_name);
             this.filesize = this.data_stream.Length;
             this.force_copy = force_copy;
             this.ignore_verification = ignore_verification;

@@ -28,13 +28,13 @@ namespace Assembly_CSharp
 			Console.WriteLine(prep.email);
 
 			Console.WriteLine(data);
-			// Any status other than "preparation", including a missing one, maps to 2.
+			// Any status other than "preparation", including a missing one, maps to DEVICE_DELIVERED.
 			if (data.statusValue == "preparation")
 			{
 				status = 1;
 			}
 			else {
-				status = 2;
+				status = (int)ParcelStatus.DEVICE_DELIVERED;
 			}
 			if (data.deliveryLines != null) {
 				foreach (dynamic item in data.deliveryLines)

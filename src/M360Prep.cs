@@ -59,23 +59,23 @@ namespace Assembly_CSharp
 			}
 			foreach (dynamic device in data.headsets)
 			{
-				M360Device device2 = new M360Device();
-				device2.load_JSON(device);
-				this.devices.Add(device2);
-				if (device2.type != null)
+				M360Device headset = new M360Device();
+				headset.load_JSON(device);
+				this.devices.Add(headset);
+				if (headset.type != null)
 				{
 					// done_devices_type may gain types absent from total_devices_type, since
 					// headsets are counted by their own type, not checked against the order.
-					if (!this.done_devices_type.ContainsKey(device2.type))
-						this.done_devices_type.Add(device2.type, 0);
-					this.done_devices_type[device2.type] += 1;
+					if (!this.done_devices_type.ContainsKey(headset.type))
+						this.done_devices_type.Add(headset.type, 0);
+					this.done_devices_type[headset.type] += 1;
 				}
 			}
 			foreach (dynamic parcel in data.parcels)
 			{
-				M360Parcel M360Parcel = new M360Parcel();
-				M360Parcel.loadJSON(parcel, this);
-				this.parcels.Add(M360Parcel);
+				M360Parcel m360Parcel = new M360Parcel();
+				m360Parcel.loadJSON(parcel, this);
+				this.parcels.Add(m360Parcel);
 			}
 			// Parcels must be loaded first, since the remaining quantities are taken from their
 			// contents.
@@ -96,12 +96,12 @@ namespace Assembly_CSharp
 					return dev;
 				}
 			}
-			M360Device M360Device = new M360Device
+			M360Device device = new M360Device
 			{
 				serial = serial
 			};
-			M360Device.load_ADB();
-			return M360Device;
+			device.load_ADB();
+			return device;
 		}
 		/**
 		 * Récupère les quantité restante à préparer pour chaque produit d'une commandes 360
@@ -115,16 +115,16 @@ namespace Assembly_CSharp
 				// Matching is by order line across every parcel, so two lines of one product each
 				// lose only what was packed for them, and quantityLeft goes negative when parcels
 				// hold more than ordered.
-				product.quantityLeft = (int)product.quantity;
-				orderProducts+=(int)product.quantity;
+				product.quantityLeft = product.quantity;
+				orderProducts+=product.quantity;
 				foreach (M360Parcel parcel in this.parcels)
 				{
 					foreach (M360Product parcelProduct in parcel.products)
 					{
 						if (parcelProduct.id == product.id)
 						{
-							product.quantityLeft -= (int)parcelProduct.quantity;
-							preparedProducts += (int)parcelProduct.quantity;
+							product.quantityLeft -= parcelProduct.quantity;
+							preparedProducts += parcelProduct.quantity;
 						}
 					}
 				}

@@ -17,7 +17,7 @@ public class MTDownloadableItem
 	public bool LoadJson(dynamic data)
 	{
 		id = data.id;
-		name = Program.hread((string)data.name);
+		name = Program.html_decode((string)data.name);
 		DateTime ParsedLastUpdated = DateTime.ParseExact((string)data.lastUpdated, "MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 		// The format string escapes only the colons; "ff" is the fractional-seconds specifier, so
 		// the "+ff:ff" suffix repeats hundredths of a second rather than giving a time-zone

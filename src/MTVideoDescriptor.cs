@@ -22,13 +22,13 @@ public class MTVideoDescriptor : MTDownloadableItem
 
         // Built before the subtitle loop because each subtitle's local path is derived from it,
         // e.g. the remote folder, then the video folder, then "/" + id + "/".
-        remote_path = (string)(Config.remote_folder + Config.folder_videos + "/" + data.id + "/");
+        remote_path = Config.remote_folder + Config.folder_videos + "/" + data.id + "/";
 
         if(data.links.subtitles != null)
         {
             foreach (dynamic subData in data.links.subtitles)
             {
-                Downloadable dw = new Downloadable()
+                Downloadable subtitle = new Downloadable()
                 {
                     remoteUrl = subData.Value,
                     localUrl = remote_path + "sub_" + subData.Name + ".srt",
@@ -37,7 +37,7 @@ public class MTVideoDescriptor : MTDownloadableItem
 
                 // Add throws on a repeated subtitle name, so duplicate keys in the JSON abort
                 // loading.
-                subtitles.Add(subData.Name, dw);
+                subtitles.Add(subData.Name, subtitle);
             }
         }
 

@@ -7,18 +7,17 @@ internal class MyBinder : SerializationBinder {
     public override Type BindToType(string assemblyName, string typeName) {
         // Types saved by the headset app's "Assembly-CSharp" assembly are resolved against this
         // assembly instead.
-        bool flag = assemblyName.StartsWith("Assembly-CSharp");
-        string str1 = flag ? MyBinder.assemblyToUse : assemblyName;
-        string str2 = typeName + ", " + str1;
+        string assembly = assemblyName.StartsWith("Assembly-CSharp") ? MyBinder.assemblyToUse : assemblyName;
+        string fullName = typeName + ", " + assembly;
         // Answer is rewritten before Question because the nested name contains
         // "QuizzDescriptor+Question"; swapping them would leave "Question+Answer" wrongly mapped.
-        str2 = str2.Replace("Assembly-CSharp", "Loader360").Replace("MTDownloadableItem+Downloadable", "Downloadable").Replace("QuizzDescriptor+Question+Answer", "Answer").Replace("QuizzDescriptor+Question", "Question");
+        fullName = fullName.Replace("Assembly-CSharp", "Loader360").Replace("MTDownloadableItem+Downloadable", "Downloadable").Replace("QuizzDescriptor+Question+Answer", "Answer").Replace("QuizzDescriptor+Question", "Question");
         // The other runtime writes string dictionaries with this comparer name, which this runtime
         // reads as the generic string comparer.
         if (typeName == "System.Collections.Generic.InternalStringComparer")
-            str2 = "System.Collections.Generic.GenericEqualityComparer`1[[System.String, mscorlib, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089]]";
+            fullName = "System.Collections.Generic.GenericEqualityComparer`1[[System.String, mscorlib, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089]]";
         // Returns null when the rewritten name matches no loadable type.
-        return Type.GetType(str2);
+        return Type.GetType(fullName);
     }
 
     /// <summary>
@@ -26,7 +25,7 @@ internal class MyBinder : SerializationBinder {
     /// expects.
     /// </summary>
     public override void BindToName(Type serializedType, out string assemblyName, out string typeName) {
-        if (serializedType.FullName.ToString() == "System.Collections.Generic.GenericEqualityComparer`1[[System.String, mscorlib, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089]]") {
+        if (serializedType.FullName == "System.Collections.Generic.GenericEqualityComparer`1[[System.String, mscorlib, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089]]") {
             assemblyName = serializedType.Assembly.ToString();
             typeName = "System.Collections.Generic.InternalStringComparer";
         } else {

@@ -7,10 +7,10 @@ namespace Assembly_CSharp {
 		public M360Parcel parcel;
 		public bool cancel;
         private System.ComponentModel.IContainer components = null;
-        private Label label1;
+        private Label trackingNumberLabel;
         private TextBox trackingNumberBox;
         private TextBox orderNumberBox;
-        private Label label2;
+        private Label orderNumberLabel;
         private TableLayoutPanel buttonsTable;
         private Button okButton;
         private Button cancelButton;
@@ -54,24 +54,24 @@ namespace Assembly_CSharp {
         }
 
         private void InitializeComponent() {
-            this.label1 = new Label();
+            this.trackingNumberLabel = new Label();
             this.trackingNumberBox = new TextBox();
             this.orderNumberBox = new TextBox();
-            this.label2 = new Label();
+            this.orderNumberLabel = new Label();
             this.buttonsTable = new TableLayoutPanel();
             this.okButton = new Button();
             this.cancelButton = new Button();
             this.buttonsTable.SuspendLayout();
             this.SuspendLayout();
             // 
-            // label1
+            // trackingNumberLabel
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new Point(12, 20);
-            this.label1.Name = "label1";
-            this.label1.Size = new Size(134, 13);
-            this.label1.TabIndex = 0;
-            this.label1.Text = "Entrez le numéro de suivi  :";
+            this.trackingNumberLabel.AutoSize = true;
+            this.trackingNumberLabel.Location = new Point(12, 20);
+            this.trackingNumberLabel.Name = "trackingNumberLabel";
+            this.trackingNumberLabel.Size = new Size(134, 13);
+            this.trackingNumberLabel.TabIndex = 0;
+            this.trackingNumberLabel.Text = "Entrez le numéro de suivi  :";
             // 
             // trackingNumberBox
             // 
@@ -89,14 +89,14 @@ namespace Assembly_CSharp {
             this.orderNumberBox.Size = new Size(272, 20);
             this.orderNumberBox.TabIndex = 2;
             // 
-            // label2
+            // orderNumberLabel
             // 
-            this.label2.AutoSize = true;
-            this.label2.Location = new Point(12, 75);
-            this.label2.Name = "label2";
-            this.label2.Size = new Size(79, 13);
-            this.label2.TabIndex = 3;
-            this.label2.Text = "Numéro d'ordre";
+            this.orderNumberLabel.AutoSize = true;
+            this.orderNumberLabel.Location = new Point(12, 75);
+            this.orderNumberLabel.Name = "orderNumberLabel";
+            this.orderNumberLabel.Size = new Size(79, 13);
+            this.orderNumberLabel.TabIndex = 3;
+            this.orderNumberLabel.Text = "Numéro d'ordre";
             // 
             // buttonsTable
             // 
@@ -145,10 +145,10 @@ namespace Assembly_CSharp {
             this.ClientSize = new Size(393, 179);
             this.ControlBox = false;
             this.Controls.Add(this.buttonsTable);
-            this.Controls.Add(this.label2);
+            this.Controls.Add(this.orderNumberLabel);
             this.Controls.Add(this.orderNumberBox);
             this.Controls.Add(this.trackingNumberBox);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.trackingNumberLabel);
             this.FormBorderStyle = FormBorderStyle.FixedSingle;
             this.Name = "OrderNumberPromptForm";
             this.ShowInTaskbar = false;

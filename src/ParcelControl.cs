@@ -26,7 +26,7 @@ namespace Assembly_CSharp
         private Button deleteButton;
         private TextBox statusBox;
         private Label statusLabel;
-        private Label label1;
+        private Label orderLabel;
         private TextBox orderBox;
 
         public ParcelControl(ParcelListForm parent, M360Parcel parcel)
@@ -114,8 +114,8 @@ namespace Assembly_CSharp
 
             if (res)
             {
-                // Status 2 is shown as "Expédié" and disables both buttons.
-                m360Parcel.status = 2;
+                // A shipped parcel is shown as "Expédié" and disables both buttons.
+                m360Parcel.status = (int)ParcelStatus.DEVICE_DELIVERED;
                 parent.RefreshParcels();
             }
 
@@ -155,7 +155,6 @@ namespace Assembly_CSharp
             {
                 Invoke((MethodInvoker)delegate
                 {
-                    OrderListForm orderListForm = (OrderListForm)parent.parent.parent;
                     senderBox.Text = Config.delivery_services[sender];
                 });
             }
@@ -314,7 +313,7 @@ namespace Assembly_CSharp
             this.statusLabel = new Label();
             this.numberLabel = new Label();
             this.numberBox = new TextBox();
-            this.label1 = new Label();
+            this.orderLabel = new Label();
             this.orderBox = new TextBox();
             this.panel1.SuspendLayout();
             this.tableLayoutPanel1.SuspendLayout();
@@ -347,7 +346,7 @@ namespace Assembly_CSharp
             this.tableLayoutPanel1.Controls.Add(this.statusLabel, 3, 0);
             this.tableLayoutPanel1.Controls.Add(this.numberLabel, 2, 0);
             this.tableLayoutPanel1.Controls.Add(this.numberBox, 2, 1);
-            this.tableLayoutPanel1.Controls.Add(this.label1, 1, 0);
+            this.tableLayoutPanel1.Controls.Add(this.orderLabel, 1, 0);
             this.tableLayoutPanel1.Controls.Add(this.orderBox, 1, 1);
             this.tableLayoutPanel1.Dock = DockStyle.Fill;
             this.tableLayoutPanel1.Location = new Point(0, 0);
@@ -443,14 +442,14 @@ namespace Assembly_CSharp
             this.numberBox.Size = new Size(141, 22);
             this.numberBox.TabIndex = 2;
             // 
-            // label1
+            // orderLabel
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new Point(216, 0);
-            this.label1.Name = "label1";
-            this.label1.Size = new Size(101, 16);
-            this.label1.TabIndex = 8;
-            this.label1.Text = "Numéro d'ordre";
+            this.orderLabel.AutoSize = true;
+            this.orderLabel.Location = new Point(216, 0);
+            this.orderLabel.Name = "orderLabel";
+            this.orderLabel.Size = new Size(101, 16);
+            this.orderLabel.TabIndex = 8;
+            this.orderLabel.Text = "Numéro d'ordre";
             // 
             // orderBox
             // 

@@ -325,7 +325,7 @@ namespace Assembly_CSharp
         /// <summary>
         /// Names from the API come HTML-encoded ("&amp;eacute;"); this gives the text to show.
         /// </summary>
-        public static string hread(string name) => WebUtility.HtmlDecode(name);
+        public static string html_decode(string name) => WebUtility.HtmlDecode(name);
 
         public static string human_size(long bytes)
         {

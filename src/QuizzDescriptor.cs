@@ -28,8 +28,8 @@ public class QuizzDescriptor : MTDownloadableItem{
 		outroText = data.outroText;
 
 		// FromHtml takes a string such as "#FF0000" or a colour name.
-		introColor =  (SerializableColor)System.Drawing.ColorTranslator.FromHtml((string)data.introColor);
-		outroColor =  (SerializableColor)System.Drawing.ColorTranslator.FromHtml((string)data.outroColor);
+		introColor =  System.Drawing.ColorTranslator.FromHtml((string)data.introColor);
+		outroColor =  System.Drawing.ColorTranslator.FromHtml((string)data.outroColor);
 
 
 		questions = new List<Question>();
@@ -41,9 +41,8 @@ public class QuizzDescriptor : MTDownloadableItem{
 
 				question.caption = q.caption;
 				question.id = q.id;
-				question.color = (SerializableColor)System.Drawing.ColorTranslator.FromHtml((string)q.color);
+				question.color = System.Drawing.ColorTranslator.FromHtml((string)q.color);
 
-				Question currentQuestion = question;
 
 				// q.links must be present even when the question has no background, or this
 				// dynamic access fails.
@@ -63,7 +62,7 @@ public class QuizzDescriptor : MTDownloadableItem{
 					answer.id = a.id;
 					answer.caption = a.caption;
 					answer.isTrue = a.isTrue;
-					currentQuestion.answers.Add (answer);
+					question.answers.Add (answer);
 				}
 
 				questions.Add (question);
