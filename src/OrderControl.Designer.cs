@@ -51,7 +51,7 @@ namespace Assembly_CSharp
             this.devicesTotalBox = new System.Windows.Forms.TextBox();
             this.dateBox = new System.Windows.Forms.TextBox();
             this.clientBox = new System.Windows.Forms.TextBox();
-            this.label1 = new System.Windows.Forms.Label();
+            this.idLabel = new System.Windows.Forms.Label();
             this.IdBox = new System.Windows.Forms.TextBox();
             this.panel1.SuspendLayout();
             this.bottomTable.SuspendLayout();
@@ -198,7 +198,7 @@ namespace Assembly_CSharp
             this.topTable.Controls.Add(this.devicesTotalBox, 3, 1);
             this.topTable.Controls.Add(this.dateBox, 2, 1);
             this.topTable.Controls.Add(this.clientBox, 1, 1);
-            this.topTable.Controls.Add(this.label1, 0, 0);
+            this.topTable.Controls.Add(this.idLabel, 0, 0);
             this.topTable.Controls.Add(this.IdBox, 0, 1);
             this.topTable.Dock = System.Windows.Forms.DockStyle.Top;
             this.topTable.Location = new System.Drawing.Point(0, 0);
@@ -338,15 +338,15 @@ namespace Assembly_CSharp
             this.clientBox.Size = new System.Drawing.Size(133, 22);
             this.clientBox.TabIndex = 4;
             // 
-            // label1
+            // idLabel
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(4, 0);
-            this.label1.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(20, 16);
-            this.label1.TabIndex = 12;
-            this.label1.Text = "ID";
+            this.idLabel.AutoSize = true;
+            this.idLabel.Location = new System.Drawing.Point(4, 0);
+            this.idLabel.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
+            this.idLabel.Name = "idLabel";
+            this.idLabel.Size = new System.Drawing.Size(20, 16);
+            this.idLabel.TabIndex = 12;
+            this.idLabel.Text = "ID";
             // 
             // IdBox
             // 
@@ -398,7 +398,7 @@ namespace Assembly_CSharp
         private System.Windows.Forms.TextBox commentBox;
         private System.Windows.Forms.Label emailLabel;
         private System.Windows.Forms.TextBox emailBox;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label idLabel;
         private System.Windows.Forms.TextBox IdBox;
     }
 }

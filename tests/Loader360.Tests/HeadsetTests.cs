@@ -32,10 +32,10 @@ namespace Loader360.Tests
         private DeviceListForm Headsets(bool installed, params string[] settings)
         {
             stands.Settings("logistic", settings);
-            Jobs.Update();
+            Steps.Update();
             Shell(Stands.Pacific, "pm uninstall " + App);
             if (installed)
-                Stands.Run("adb", "-s " + Stands.Pacific + " install -r " + Jobs.LocalFile("packages/app-pacific-1.2.apk"));
+                Stands.Run("adb", "-s " + Stands.Pacific + " install -r " + Steps.LocalFile("packages/app-pacific-1.2.apk"));
             return Ui.Show(() => new DeviceListForm());
         }
 
@@ -43,13 +43,13 @@ namespace Loader360.Tests
         public void Client_SeesItsHeadsets_RefusesAnUnknownOne_AndDropsItWhenUnplugged()
         {
             stands.Settings("client");
-            Jobs.SignIn("client", "client360");
+            Steps.SignIn("client", "client360");
             DeviceListForm form = Ui.Show(() => new DeviceListForm());
 
-            DeviceControl pico = Jobs.Row(form, Stands.Pico);
+            DeviceControl pico = Steps.Row(form, Stands.Pico);
             Stands.WaitFor(() => Ui.Text(pico, "statusText") == "Erreur : casque inconnu");
-            Jobs.Answer("OK");
-            DeviceControl pacific = Jobs.Row(form, Stands.Pacific);
+            Steps.Answer("OK");
+            DeviceControl pacific = Steps.Row(form, Stands.Pacific);
             Stands.WaitFor(() => Ui.Text(pacific, "nameBox") == "Casque 1" && !pacific.is_busy);
             Assert.Equal("Oculus Go", Ui.Text(pacific, "modelBox"));
             Assert.Equal("Pico G2 4K", Ui.Text(pico, "modelBox"));
@@ -59,16 +59,16 @@ namespace Loader360.Tests
             Stands.Run("adb", "disconnect " + Stands.Pico);
             Stands.WaitFor(() => Ui.Run(() => pico.Parent == null));
             Stands.WaitFor(() => Stands.Run("adb", "connect " + Stands.Pico).Contains("connected"));
-            pico = Jobs.Row(form, Stands.Pico);
+            pico = Steps.Row(form, Stands.Pico);
             Stands.WaitFor(() => Ui.Text(pico, "statusText") == "Erreur : casque inconnu");
-            Jobs.Answer("OK");
-            Jobs.Close(form);
+            Steps.Answer("OK");
+            Steps.Close(form);
 
             // A closed window follows the headsets no more.
             Stands.Run("adb", "disconnect " + Stands.Pico);
             Stands.WaitFor(() => Stands.Run("adb", "connect " + Stands.Pico).Contains("connected"));
             System.Threading.Thread.Sleep(2000);
-            Assert.DoesNotContain("Handle unavailable", Jobs.LoaderLog());
+            Assert.DoesNotContain("Handle unavailable", Steps.LoaderLog());
         }
 
         [Fact]
@@ -77,11 +77,11 @@ namespace Loader360.Tests
             Directory.CreateDirectory(AppFile(Stands.Pacific, "groups/7"));
             File.WriteAllText(AppFile(Stands.Pacific, "groups/7/data.dat"), "stale");
             DeviceListForm form = Headsets(false);
-            DeviceControl row = Jobs.Row(form, Stands.Pacific);
-            Jobs.WaitStatus(row, "Application non installée");
+            DeviceControl row = Steps.Row(form, Stands.Pacific);
+            Steps.WaitStatus(row, "Application non installée");
 
-            Jobs.Click(row, "loadButton");
-            Jobs.WaitStatus(row, "Mise à jour nécessaire");
+            Steps.Click(row, "loadButton");
+            Steps.WaitStatus(row, "Mise à jour nécessaire");
 
             Assert.Contains("versionName=1.2", Shell(Stands.Pacific, "dumpsys package " + App));
             Assert.Equal("1.2", Ui.Text(row, "versionBox"));
@@ -92,45 +92,45 @@ namespace Loader360.Tests
             Assert.False(Directory.Exists(AppFile(Stands.Pacific, "groups/7")));
             Assert.Contains("ping/device", stands.ApiLog);
 
-            Jobs.Click(row, "updateButton");
-            Jobs.WaitStatus(row, "A jour");
+            Steps.Click(row, "updateButton");
+            Steps.WaitStatus(row, "A jour");
 
             // Content that no longer matches the headset's hash needs an update again.
             using (FileStream stream = File.Create(AppFile(Stands.Pacific, Config.device_content_hash_file)))
                 new BinaryFormatter().Serialize(stream, new MTContentHash("other"));
             Ui.Run(() => row.Init());
-            Jobs.WaitStatus(row, "Mise à jour nécessaire");
+            Steps.WaitStatus(row, "Mise à jour nécessaire");
 
             // A local file gone from under the update ends it with an error, and the row is free.
-            string gone = Jobs.LocalFile("groups/0/gone.jpg");
-            Stands.Run("ln", "-s " + Jobs.LocalFile("missing.jpg") + " " + gone);
-            Jobs.Click(row, "updateButton");
-            Jobs.Answer("OK");
+            string gone = Steps.LocalFile("groups/0/gone.jpg");
+            Stands.Run("ln", "-s " + Steps.LocalFile("missing.jpg") + " " + gone);
+            Steps.Click(row, "updateButton");
+            Steps.Answer("OK");
             WaitReady(row);
             File.Delete(gone);
-            Jobs.Close(form);
+            Steps.Close(form);
         }
 
         [Fact]
         public void PicoOnAnOldOs_AsksFirst_ThenCopiesToThePublicFolder_AndJoinsTheWifi()
         {
             stands.Settings("logistic", "wifi_ssid=Atelier", "wifi_wpa=secret");
-            Jobs.Update();
+            Steps.Update();
             Shell(Stands.Pico, "pm uninstall " + App);
             DeviceListForm form = Ui.Show(() => new DeviceListForm());
-            DeviceControl row = Jobs.Row(form, Stands.Pico);
-            Jobs.WaitStatus(row, "Application non installée");
+            DeviceControl row = Steps.Row(form, Stands.Pico);
+            Steps.WaitStatus(row, "Application non installée");
 
-            Jobs.Click(row, "loadButton");
-            picoVersionBox box = Jobs.Dialog<picoVersionBox>();
+            Steps.Click(row, "loadButton");
+            picoVersionBox box = Steps.Dialog<picoVersionBox>();
             box.Invoke((MethodInvoker)(() => Ui.Field<Button>(box, "cancelButton").PerformClick()));
-            Jobs.WaitStatus(row, "Application non installée");
+            Steps.WaitStatus(row, "Application non installée");
             Assert.Equal("", Shell(Stands.Pico, "pm list packages " + App));
 
-            Jobs.Click(row, "loadButton");
-            box = Jobs.Dialog<picoVersionBox>();
+            Steps.Click(row, "loadButton");
+            box = Steps.Dialog<picoVersionBox>();
             box.Invoke((MethodInvoker)(() => Ui.Field<Button>(box, "okButton").PerformClick()));
-            Jobs.WaitStatus(row, "Mise à jour nécessaire", 180);
+            Steps.WaitStatus(row, "Mise à jour nécessaire", 180);
 
             string documents = Path.Combine(stands.Storage(Stands.Pico), "sdcard", "Documents");
             Assert.True(File.Exists(Path.Combine(documents, "storage.db")));
@@ -138,7 +138,7 @@ namespace Loader360.Tests
             Assert.False(File.Exists(AppFile(Stands.Pico, "groups/0/data.dat")));
             Assert.Contains("Atelier", Shell(Stands.Pico, "dumpsys wifi"));
             Assert.Equal("", Shell(Stands.Pico, "pm list packages com.steinwurf.adbjoinwifi"));
-            Jobs.Close(form);
+            Steps.Close(form);
         }
 
         [Fact]
@@ -152,12 +152,12 @@ namespace Loader360.Tests
                 new BinaryFormatter().Serialize(stream, new List<MTEvent> { e });
 
             DeviceListForm form = Headsets(false);
-            DeviceControl row = Jobs.Row(form, Stands.Pacific);
-            Jobs.WaitStatus(row, "Application non installée");
+            DeviceControl row = Steps.Row(form, Stands.Pacific);
+            Steps.WaitStatus(row, "Application non installée");
 
             Assert.Contains("\"duration\":\"42\"", stands.ApiLog);
             Assert.False(File.Exists(AppFile(Stands.Pacific, Config.events_videos_file)));
-            Jobs.Close(form);
+            Steps.Close(form);
         }
 
         private static void WaitReady(DeviceControl row)
@@ -169,24 +169,24 @@ namespace Loader360.Tests
         public void Uninstall_RemovesTheApp_AndResetInstallsItAgain()
         {
             DeviceListForm form = Headsets(true);
-            DeviceControl row = Jobs.Row(form, Stands.Pacific);
+            DeviceControl row = Steps.Row(form, Stands.Pacific);
             WaitReady(row);
 
-            Jobs.Click(row, "uninstallButton");
-            Jobs.Answer("Yes");
-            Jobs.WaitStatus(row, "Application non installée");
+            Steps.Click(row, "uninstallButton");
+            Steps.Answer("Yes");
+            Steps.WaitStatus(row, "Application non installée");
             Assert.Equal("", Shell(Stands.Pacific, "pm list packages " + App));
 
-            Stands.Run("adb", "-s " + Stands.Pacific + " install -r " + Jobs.LocalFile("packages/app-pacific-1.2.apk"));
+            Stands.Run("adb", "-s " + Stands.Pacific + " install -r " + Steps.LocalFile("packages/app-pacific-1.2.apk"));
             Ui.Run(() => row.Init());
             WaitReady(row);
             int installs = Installs();
-            Jobs.Click(row, "resetButton");
-            Jobs.Answer("Yes");
+            Steps.Click(row, "resetButton");
+            Steps.Answer("Yes");
             Stands.WaitFor(() => Installs() > installs);
             WaitReady(row);
             Assert.Contains("versionName=1.2", Shell(Stands.Pacific, "dumpsys package " + App));
-            Jobs.Close(form);
+            Steps.Close(form);
         }
 
         private int Installs() => stands.ApiLog.Split('\n').Count(line => line.Contains("install_app"));
@@ -195,18 +195,18 @@ namespace Loader360.Tests
         public void Kiosk_TurnsOnWithTheKioskApp_ThenOff()
         {
             DeviceListForm form = Headsets(true);
-            DeviceControl row = Jobs.Row(form, Stands.Pacific);
+            DeviceControl row = Steps.Row(form, Stands.Pacific);
             WaitReady(row);
 
-            Jobs.Click(row, "kioskButton");
+            Steps.Click(row, "kioskButton");
             Stands.WaitFor(() => Ui.Run(() => Ui.Field<Button>(row, "unKioskButton").Enabled) && !row.is_busy);
             Assert.Equal("1", Shell(Stands.Pacific, "settings get global kiosk_mode"));
-            Assert.Contains("app-pacific-kiosk-1.2.apk", Jobs.LoaderLog());
+            Assert.Contains("app-pacific-kiosk-1.2.apk", Steps.LoaderLog());
 
-            Jobs.Click(row, "unKioskButton");
+            Steps.Click(row, "unKioskButton");
             Stands.WaitFor(() => Ui.Run(() => Ui.Field<Button>(row, "kioskButton").Enabled) && !row.is_busy);
             Assert.Equal("0", Shell(Stands.Pacific, "settings get global kiosk_mode"));
-            Jobs.Close(form);
+            Steps.Close(form);
         }
 
         [Fact]
@@ -217,7 +217,7 @@ namespace Loader360.Tests
             using (StreamWriter manifest = new StreamWriter(zip.CreateEntry("AndroidManifest.xml").Open()))
                 manifest.Write("<manifest package=\"com.example.other\" android:versionName=\"3.1\"/>");
             DeviceListForm form = Headsets(true);
-            DeviceControl row = Jobs.Row(form, Stands.Pacific);
+            DeviceControl row = Steps.Row(form, Stands.Pacific);
             WaitReady(row);
 
             Ui.Run(() => row.BeginInvoke((MethodInvoker)(() => typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Ui.Field<TextBox>(row, "modelBox"), new object[] { System.EventArgs.Empty }))));
@@ -231,7 +231,7 @@ namespace Loader360.Tests
 
             Stands.WaitFor(() => Shell(Stands.Pacific, "pm list packages com.example.other") == "package:com.example.other");
             WaitReady(row);
-            Jobs.Close(form);
+            Steps.Close(form);
         }
 
         [Fact]
@@ -239,11 +239,11 @@ namespace Loader360.Tests
         {
             stands.Settings("logistic");
             DeviceListForm form = Ui.Show(() => new DeviceListForm(true));
-            DeviceControl row = Jobs.Row(form, Stands.Pacific);
+            DeviceControl row = Steps.Row(form, Stands.Pacific);
             Stands.WaitFor(() => Ui.Run(() => Ui.Field<Button>(row, "returnButton").Enabled));
 
-            Jobs.Click(row, "returnButton");
-            ReturnDeviceForm dialog = Jobs.Dialog<ReturnDeviceForm>();
+            Steps.Click(row, "returnButton");
+            ReturnDeviceForm dialog = Steps.Dialog<ReturnDeviceForm>();
             Assert.Equal(Stands.Pacific, Ui.Text(dialog, "serialBox"));
             dialog.Invoke((MethodInvoker)(() =>
             {
@@ -253,7 +253,7 @@ namespace Loader360.Tests
 
             Stands.WaitFor(() => !Ui.Run(() => Ui.Field<Button>(row, "returnButton").Enabled));
             Assert.Contains("Écran cassé", stands.ApiLog);
-            Jobs.Close(form);
+            Steps.Close(form);
         }
     }
 }

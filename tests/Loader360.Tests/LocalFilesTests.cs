@@ -20,13 +20,13 @@ namespace Loader360.Tests
         public void MoveLocalFiles_MovesTheDataAndKeepsTheNewFolder()
         {
             stands.Settings("logistic", "local_folder=" + Path.Combine(stands.State, "old"));
-            Directory.CreateDirectory(Jobs.LocalFile("videos/1"));
-            File.WriteAllText(Jobs.LocalFile("videos/1/video.mp4"), "video");
+            Directory.CreateDirectory(Steps.LocalFile("videos/1"));
+            File.WriteAllText(Steps.LocalFile("videos/1/video.mp4"), "video");
             string target = Path.Combine(stands.State, "moved");
             MoveLocalFileForm form = Ui.Show(() => new MoveLocalFileForm());
 
             Ui.Run(() => Ui.Field<TextBox>(form, "pathBox").Text = target);
-            Jobs.Click(form, "okButton");
+            Steps.Click(form, "okButton");
 
             Stands.WaitFor(() => Ui.Run(() => form.IsDisposed || !form.Visible));
             Assert.False(form.cancel);
@@ -51,7 +51,7 @@ namespace Loader360.Tests
 
             Stands.WaitFor(() => File.Exists(Path.Combine(bin, "opened")) && File.ReadAllText(Path.Combine(bin, "opened")) != "");
             Assert.Equal(Config.GetLocalFolder(true), File.ReadAllText(Path.Combine(bin, "opened")).Trim());
-            Jobs.Close(form);
+            Steps.Close(form);
         }
 
         [Fact]
@@ -59,7 +59,7 @@ namespace Loader360.Tests
         {
             AboutForm form = Ui.Show(() => new AboutForm());
             Assert.Equal("Version 100.0", Ui.Text(form, "versionLabel"));
-            Jobs.Close(form);
+            Steps.Close(form);
         }
     }
 }

@@ -21,7 +21,7 @@ namespace Loader360.Tests
         private OrderListForm Orders()
         {
             stands.Settings("logistic");
-            Jobs.Update();
+            Steps.Update();
             return Ui.Show(() => new OrderListForm());
         }
 
@@ -46,7 +46,7 @@ namespace Loader360.Tests
             Stands.WaitFor(() => Ui.Text(order, "IdBox") == "1041");
             Assert.Equal("Lycée Jean Moulin", Ui.Text(order, "clientBox"));
             Assert.Equal("2", Ui.Text(order, "devicesTotalBox"));
-            Jobs.Close(form);
+            Steps.Close(form);
         }
 
         [Fact]
@@ -54,13 +54,13 @@ namespace Loader360.Tests
         {
             OrderListForm form = Orders();
             OrderControl order = Control<OrderControl>(form, "ordersPanel", o => o.order.dispo_id == 1041);
-            Jobs.Click(order, "devicesButton");
-            DeviceListForm list = Jobs.Dialog<DeviceListForm>();
-            DeviceControl row = Jobs.Row(list, Stands.Pacific);
-            Jobs.WaitStatus(row, "Non lié");
+            Steps.Click(order, "devicesButton");
+            DeviceListForm list = Steps.Dialog<DeviceListForm>();
+            DeviceControl row = Steps.Row(list, Stands.Pacific);
+            Steps.WaitStatus(row, "Non lié");
 
-            Jobs.Click(row, "linkButton");
-            ClientNumber number = Jobs.Dialog<ClientNumber>();
+            Steps.Click(row, "linkButton");
+            ClientNumber number = Steps.Dialog<ClientNumber>();
             number.Invoke((MethodInvoker)(() =>
             {
                 Ui.Field<TextBox>(number, "numberBox").Text = "INV-7";
@@ -71,11 +71,11 @@ namespace Loader360.Tests
             Stands.WaitFor(() => Ui.Text(header, "devicesDoneBox") == "1" && Ui.Text(order, "devicesDoneBox") == "1");
 
             Stands.WaitFor(() => Ui.Run(() => Ui.Field<Button>(row, "unlinkButton").Enabled) && !row.is_busy);
-            Jobs.Click(row, "unlinkButton");
+            Steps.Click(row, "unlinkButton");
             Stands.WaitFor(() => stands.ApiLog.Contains("unlinked " + Stands.Pacific + " from ord-1041"));
             Stands.WaitFor(() => Ui.Text(header, "devicesDoneBox") == "0");
-            Jobs.Close(list);
-            Jobs.Close(form);
+            Steps.Close(list);
+            Steps.Close(form);
         }
 
         [Fact]
@@ -83,13 +83,13 @@ namespace Loader360.Tests
         {
             OrderListForm form = Orders();
             OrderControl order = Control<OrderControl>(form, "ordersPanel", o => o.order.dispo_id == 1042);
-            Jobs.Click(order, "sendButton");
-            ParcelListForm parcels = Jobs.Dialog<ParcelListForm>();
+            Steps.Click(order, "sendButton");
+            ParcelListForm parcels = Steps.Dialog<ParcelListForm>();
             Stands.WaitFor(() => Ui.Text(Parcel(parcels, "par-1"), "statusBox") == "En préparation");
 
             // The Pacific is in par-1: a new parcel takes the Pico left.
-            Jobs.Click(Header(parcels), "addParcelButton");
-            parcelForm add = Jobs.Dialog<parcelForm>();
+            Steps.Click(Header(parcels), "addParcelButton");
+            parcelForm add = Steps.Dialog<parcelForm>();
             add.Invoke((MethodInvoker)(() =>
             {
                 Ui.Field<ComboBox>(add, "deliveryBox").SelectedIndex = 1;
@@ -102,18 +102,18 @@ namespace Loader360.Tests
             Stands.WaitFor(() => Ui.Text(Parcel(parcels, added), "senderBox") == "Chronopost");
             Stands.WaitFor(() => !Ui.Run(() => Ui.Field<Button>(Header(parcels), "addParcelButton").Enabled));
 
-            Jobs.Click(Parcel(parcels, "par-1"), "deleteButton");
-            Jobs.Answer("Yes");
+            Steps.Click(Parcel(parcels, "par-1"), "deleteButton");
+            Steps.Answer("Yes");
             Stands.WaitFor(() => stands.ApiLog.Contains("DELETE /parcels/par-1 200"));
             Stands.WaitFor(() => Ui.Run(() => Ui.Field<Button>(Header(parcels), "addParcelButton").Enabled));
 
-            Jobs.Click(Parcel(parcels, added), "sendButton");
-            Jobs.Answer("Yes");
+            Steps.Click(Parcel(parcels, added), "sendButton");
+            Steps.Answer("Yes");
             Stands.WaitFor(() => Ui.Text(Parcel(parcels, added), "statusBox") == "Expédié");
             Stands.WaitFor(() => !Ui.Run(() => Ui.Field<Button>(Header(parcels), "doneButton").Enabled));
 
-            Jobs.Click(Header(parcels), "addParcelButton");
-            add = Jobs.Dialog<parcelForm>();
+            Steps.Click(Header(parcels), "addParcelButton");
+            add = Steps.Dialog<parcelForm>();
             add.Invoke((MethodInvoker)(() =>
             {
                 Ui.Field<ComboBox>(add, "deliveryBox").SelectedIndex = 0;
@@ -122,15 +122,15 @@ namespace Loader360.Tests
                 Ui.Field<Button>(add, "okButton").PerformClick();
             }));
             Stands.WaitFor(() => Ui.Run(() => parcels.m360Prep.parcels.Count) == 2);
-            Jobs.Click(Parcel(parcels, parcels.m360Prep.parcels[1].id), "sendButton");
-            Jobs.Answer("Yes");
+            Steps.Click(Parcel(parcels, parcels.m360Prep.parcels[1].id), "sendButton");
+            Steps.Answer("Yes");
             Stands.WaitFor(() => Ui.Run(() => Ui.Field<Button>(Header(parcels), "doneButton").Enabled));
 
-            Jobs.Click(Header(parcels), "doneButton");
-            Jobs.Answer("Yes");
+            Steps.Click(Header(parcels), "doneButton");
+            Steps.Answer("Yes");
             Stands.WaitFor(() => stands.ApiLog.Contains("confirmed ord-1042"));
             Stands.WaitFor(() => Ui.Run(() => Ui.Field<FlowLayoutPanel>(form, "ordersPanel").Controls.OfType<OrderControl>().Select(o => o.order.dispo_id).SequenceEqual(new[] { 1041 })));
-            Jobs.Close(form);
+            Steps.Close(form);
         }
     }
 }

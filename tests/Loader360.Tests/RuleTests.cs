@@ -6,7 +6,7 @@ using Xunit;
 namespace Loader360.Tests
 {
     /// <summary>
-    /// The rules the jobs rest on, without the stand-ins.
+    /// The rules the windows and the headset work rest on, without the stand-ins.
     /// </summary>
     public class RuleTests
     {

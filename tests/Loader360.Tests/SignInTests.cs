@@ -19,7 +19,7 @@ namespace Loader360.Tests
         {
             stands.Settings("client");
 
-            LoginForm form = Jobs.SignIn("client", "wrong");
+            LoginForm form = Steps.SignIn("client", "wrong");
             Assert.Equal("Identifiants incorrects.", Ui.Text(form, "errorLabel"));
             Assert.Equal("", Config.GetAuthCookie());
 
@@ -39,11 +39,11 @@ namespace Loader360.Tests
         public void SignOut_ClearsTheSession_AndAsksForARestart()
         {
             stands.Settings("client");
-            Jobs.SignIn("client", "client360");
+            Steps.SignIn("client", "client360");
             DeviceListForm form = Ui.Show(() => new DeviceListForm());
-            DeviceControl pico = Jobs.Row(form, Stands.Pico);
+            DeviceControl pico = Steps.Row(form, Stands.Pico);
             Stands.WaitFor(() => Ui.Text(pico, "statusText") == "Erreur : casque inconnu");
-            Jobs.Answer("OK");
+            Steps.Answer("OK");
 
             Ui.Run(() => Ui.Field<ToolStripMenuItem>(form, "seDéconnecterToolStripMenuItem").PerformClick());
 

@@ -11,7 +11,7 @@ namespace Loader360.Tests
     /// Steps of the program that several tests start from, done the way Program.Main and the windows
     /// do them.
     /// </summary>
-    public static class Jobs
+    public static class Steps
     {
         /// <summary>
         /// The reference lists of Program.Main, then UpdateForm until it closes, answering its
