@@ -39,10 +39,10 @@ namespace Assembly_CSharp {
                 this.errorLabel.Text = "Identifiants incorrects.";
                 return;
             }
-            dynamic a = JsonConvert.DeserializeObject(answer);
+            dynamic session = JsonConvert.DeserializeObject(answer);
             Config.SetAuthUser(user);
-            Config.SetAuthCookie((string)a.token);
-            Config.SetAPIKey((string)a.apiKey ?? "");
+            Config.SetAuthCookie((string)session.token);
+            Config.SetAPIKey((string)session.apiKey ?? "");
             this.DialogResult = DialogResult.OK;
             this.Close();
         }
