@@ -101,13 +101,9 @@ namespace Assembly_CSharp
 
         private void LoadContents()
         {
-            var threads = new List<Thread>();
             Thread groupsThread = new Thread(LoadGroups);
             Thread quizzesThread = new Thread(LoadQuizzes);
             Thread videosThread = new Thread(LoadVideos);
-            threads.Add(groupsThread);
-            threads.Add(quizzesThread);
-            threads.Add(videosThread);
             groupsThread.Start();
             quizzesThread.Start();
             videosThread.Start();
